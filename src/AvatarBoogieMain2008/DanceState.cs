@@ -1,0 +1,13 @@
+namespace GameStateManagement
+{
+	enum DanceState
+	{
+		Uninitialized,
+		WaitingForPlay,
+		WaitingForLoudness,
+		Dancing,
+		Paused,
+		Yawning,
+		MAX,
+	}
+}

@@ -1,0 +1,8 @@
+namespace GameStateManagement
+{
+    enum StartAnimationResult
+    {
+        Success,
+        FailureCurrentlyInCrossfadeOrQueued,
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameStateManagement
+{
+    enum ThreadStatus
+    {
+        WaitingForJob,
+        Processing,
+        DataReady,
+    }
+}

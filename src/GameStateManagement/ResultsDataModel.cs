@@ -1,0 +1,9 @@
+namespace GameStateManagement
+{
+	public enum GDMTTYPE
+	{
+		Default,
+		Reference,
+	};
+
+}

@@ -1,0 +1,10 @@
+namespace GameStateManagement
+{
+	public enum FRAMEADVANCECOMMAND
+	{
+		DoNothing,
+		Forward,
+		Backward,
+	}
+	
+}
