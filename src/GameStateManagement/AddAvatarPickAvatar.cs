@@ -156,7 +156,7 @@ namespace GameStateManagement
                 ambColor = cAmbientColorWaiting;
                 dirColor = cDirectionalColorWaiting;
             }
-            m_AvatarFrame[iPosition] = new AvatarFrame(HELPAVATAR.GetRandomAvatarAndOwner(), true, new GenericAnimation(animSetting, true));
+            m_AvatarFrame[iPosition] = new AvatarFrame(HELPAVATAR.GetRandomAvatarAndOwner(), true, new GenericAnimation(animSetting, true), new GenericAnimation(animSetting, true));
             m_AvatarFrame[iPosition].AmbientLightColor = ambColor.ToVector3();
             m_AvatarFrame[iPosition].LightColor = dirColor.ToVector3();
             m_AvatarFrame[iPosition].LightDirection = cvLightDirection;
@@ -331,7 +331,7 @@ namespace GameStateManagement
                 helpGlyphs.fButtonSize = 7.0f;
                 helpGlyphs.fHelpTextScale = 0.2f;
 
-                DisplayXMLScreen screen = new DisplayXMLScreen("Content\\XML\\InfoScreen.XML");
+                DisplayXMLScreen screen = new DisplayXMLScreen("Content/XML/InfoScreen.XML");
                 screen.SetHelpGlyphs(helpGlyphs);
                 this.ScreenManager.AddScreen(screen, this.ControllingPlayer);
             }

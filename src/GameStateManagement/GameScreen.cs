@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using XSI_XNA_Runtime;
 
 namespace  GameStateManagement
 {

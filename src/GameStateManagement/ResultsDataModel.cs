@@ -2,8 +2,8 @@ namespace GameStateManagement
 {
 	public enum GDMTTYPE
 	{
-		Default,
-		Reference,
+		WIN,
+		WINREF,
 	};
 
 }

@@ -139,7 +139,7 @@ namespace GameStateManagement
 			float num = (float)GLOBALS.Options.iAutoOrbitSpeed;
 			float num2 = 0.0008f + 0.0008f * (num - 1f);
 			num2 *= -1f;
-			float num3 = GLOBALS.Options.autoOrbitDirection == AUTO_ORBIT_DIRECTION.OD_FORWARD ? 1f : -1f;
+			float num3 = GLOBALS.Options.autoOrbitDirection == AutoOrbitDirection.Right ? 1f : -1f;
 			num2 *= num3;
 			this.OrbitCamera(num2, 0f);
 		}
@@ -347,7 +347,7 @@ namespace GameStateManagement
 			Vector3 translation = this.m_Camera.ViewMatrix.Translation;
 			translation *= -1f;
 			Matrix value = this.m_Camera.ViewMatrix * Matrix.CreateTranslation(translation);
-			if (GLOBALS.Options.PictureMode != ePictureMode.PM_NONE)
+			if (GLOBALS.Options.PictureMode != GLOBALS.PictureMode.Default)
 			{
 				int num = (int)GLOBALS.Options.PictureMode;
 				GLOBALS.GraphicsDevice.Clear(GLOBALS.PictureModeColors[num]);

@@ -103,11 +103,11 @@ public class TESTSETTINGSMANAGER
         {
              return true;
         }
-        else if (HELPER.ParseArgumentForSetting(g_szStorageAbstractionFolderParam, szArg, ref m_CommandLineParams.m_szStorageAbstractionFolder))
+        else if (HELPER.ParseArgumentForSetting(szArg, g_szStorageAbstractionFolderParam, ref m_CommandLineParams.m_szStorageAbstractionFolder))
         {
             return true;
         }
-        else if(HELPER.ParseArgumentForSetting(g_szNetworkSessionTypeParam, szArg, ref networkType))
+        else if(HELPER.ParseArgumentForSetting(szArg, g_szNetworkSessionTypeParam, ref networkType))
         {
             switch(networkType.ToLower())
             {
@@ -192,6 +192,7 @@ public class TESTSETTINGSMANAGER
 
     public void ParseAndStoreCommandLineParams(string[] szCommandLineArgs)
     {
+        ActuallyReadTheFile(szCommandLineArgs);
         m_bInitialized = true;
     }
 

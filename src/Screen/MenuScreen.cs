@@ -8,13 +8,9 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.Collections;
-using Avatar_Boogie2;
 using Microsoft.Xna.Framework.Net;
 using System.Diagnostics;
-using ModelExtractionTest;
 using System.Security.Cryptography;
-using AvatarCustomAnimation;
-using SkinnedModel;
 
 
 
@@ -176,6 +172,8 @@ namespace GameStateManagement
         {
             if (this.m_MenuVisibilityState.GetState() == MenuVisibilityState.Invisible)
                 return;
+
+            CheckTestExecutorComponent();
 
             // Move to the previous menu entry
             if (input.IsMenuUp(ControllingPlayer))

@@ -45,7 +45,7 @@ namespace GameStateManagement
 
         public override void LoadContent()
         {
-            XElement doc = XElement.Load("Content\\XML\\Credits.xml");
+            XElement doc = XElement.Load("Content/XML/Credits.xml");
 
             m_CS.fDefaultFontSize = (float)doc.Element("DEFAULTFONTSIZE");
             m_CS.fLineSpacing = (float)doc.Element("LINESPACING");

@@ -939,9 +939,9 @@ namespace GameStateManagement
         {
             // Preload animations, for faster loading later on
             GLOBALS.SharedShortAnimations = new SharedAnimations();
-            GLOBALS.SharedShortAnimations.Initialize(GLOBALS.szShortAnimationContentRootPath, "Content\\XML\\AnimationsShort.XML", ScreenManager, true);
+            GLOBALS.SharedShortAnimations.Initialize(GLOBALS.szShortAnimationContentRootPath, "Content/XML/AnimationsShort.XML", ScreenManager, true);
             GLOBALS.SharedFullAnimations = new SharedAnimations();
-            GLOBALS.SharedFullAnimations.Initialize(GLOBALS.szFullAnimationContentRootPath, "Content\\XML\\Animations.XML", ScreenManager, true);
+            GLOBALS.SharedFullAnimations.Initialize(GLOBALS.szFullAnimationContentRootPath, "Content/XML/Animations.XML", ScreenManager, true);
             SharedSounds.LoadContent(GLOBALS.ContentManager);
             GLOBALS.Options = new OPTIONS();
             if (!GLOBALS.Options.Load())

@@ -131,7 +131,7 @@ namespace GameStateManagement
             float ySize = SharedFonts.GetTextHeight( ti.font, ti.fSize );
             Vector2 vLoc = ti.vPos;
             vLoc.Y -= ySize / 2;
-            SharedFonts.DrawString ( spriteBatch, ti.font, ti.szText, vLoc, c, ti.fSize * ScreenMath.ScaleFactorVs640(), ti.eJust, centerAboutBoundingBoxVertically: false );
+            SharedFonts.DrawString ( spriteBatch, ti.font, ti.szText, vLoc, c, ti.fSize * ScreenMath.ScaleFactorVs640(), ti.eJust, SpriteBatchBeginEnd: false );
         }
 
 

@@ -254,7 +254,7 @@ namespace GameStateManagement
             if( m_bUsingTiledBackground )
             {       
                 // Draw SpriteBackground background.
-                HELPER.DrawTiledSpriteBackground( this.ScreenManager.SpriteBatch, this.TiledSpriteBackgroundDesc.Value.texBackground, m_TiledSpriteBackgroundDesc.Value.fBackgroundSize, m_fCycleAmount, drawBlack: true);
+                HELPER.DrawTiledSpriteBackground( this.ScreenManager.SpriteBatch, this.TiledSpriteBackgroundDesc.Value.texBackground, m_TiledSpriteBackgroundDesc.Value.fBackgroundSize, m_fCycleAmount, bCallSpriteBatchBeginEnd: true);
             }
 
             // Help glyphs are only drawn while the screen is active.

@@ -30,7 +30,7 @@ namespace GameStateManagement
         private BuyScreenState m_BuyScreenState;
 
         public BuyScreen()
-            : base("Content\\XML\\BuyScreen.XML")
+            : base("Content/XML/BuyScreen.XML")
         {
         }
 

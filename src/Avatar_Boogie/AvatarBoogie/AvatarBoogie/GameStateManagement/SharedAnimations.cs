@@ -84,7 +84,7 @@ namespace GameStateManagement
         {
             bool bLoadingStandingAnims;
 
-            bLoadingStandingAnims = HELPER.StringsAreIdenticalI(szXMLFile, "Content\\XML\\Animations.XML");
+            bLoadingStandingAnims = HELPER.StringsAreIdenticalI(szXMLFile, "Content/XML/Animations.XML");
 
             Timer timerLoading = new Timer();
             Timer timerRendering = new Timer();

@@ -91,7 +91,7 @@ namespace GameStateManagement {
             SharedSounds.PlayCue("MenuSelect");
             int itemp = (int)GLOBALS.Options.lightingDesc.LightingStyle;
             itemp++;
-            if (itemp >= (int)eLightingStyle.Count)
+            if (itemp >= (int)eLightingStyle.MAX)
                 itemp = (int)eLightingStyle.Normal;
             GLOBALS.Options.lightingDesc.LightingStyle = (eLightingStyle)itemp;
             this.InitMenu();//hacky way to handle render conditions
@@ -101,7 +101,7 @@ namespace GameStateManagement {
             int itemp = (int)GLOBALS.Options.lightingDesc.LightingStyle;
             itemp--;
             if (itemp < 0)
-                itemp = (int)eLightingStyle.Count - 1;
+                itemp = (int)eLightingStyle.MAX - 1;
             GLOBALS.Options.lightingDesc.LightingStyle = (eLightingStyle)itemp;
             this.InitMenu();//hacky way to handle render conditions
         }
@@ -160,7 +160,7 @@ namespace GameStateManagement {
             SharedSounds.PlayCue("MenuSelect");
             int itemp = (int)GLOBALS.Options.lightingDesc.LightingColor;
             itemp++;
-            if (itemp >= (int)eLightingColor.Count)
+            if (itemp >= (int)eLightingColor.MAX)
                 itemp = (int)eLightingColor.White;
             GLOBALS.Options.lightingDesc.LightingColor = (eLightingColor)itemp;
             this.SetMenuEntryText();
@@ -170,7 +170,7 @@ namespace GameStateManagement {
             int itemp = (int)GLOBALS.Options.lightingDesc.LightingColor;
             itemp--;
             if (itemp < 0)
-                itemp = (int)eLightingColor.Count - 1;
+                itemp = (int)eLightingColor.MAX - 1;
             GLOBALS.Options.lightingDesc.LightingColor = (eLightingColor)itemp;
             this.SetMenuEntryText();
         }

@@ -134,7 +134,7 @@ namespace GameStateManagement
 
             List<Matrix> IdentBones = (p_PresetBones == null) ? m_IdentityBones : p_PresetBones;
 
-            m_CurrentBoneTransforms = new FullBoneList(IdentBones);
+            m_CurrentBoneTransforms = new FullBoneList((IList<Matrix>)IdentBones);
 
             // Update the tracks
             foreach(IDAndTrack idat in m_IDsAndTracks)
