@@ -54,19 +54,33 @@ public abstract class ScreenReader : IDisposable
         }
     }
 
-    // the lines of the printed frame in which the text next stands (a frame is printed at once: its lines
-    // are all in when the next frame starts, or when no line has come for a moment)
+    // the lines of the next printed frame in which a line contains the text
     public List<string> WaitForFrame(string text, TimeSpan? timeout = null)
     {
-        WaitFor(text, timeout);
-        lock (m_Lines)
+        return WaitForFrame(frame => frame.Any(line => line.Contains(text)), "'" + text + "'", timeout);
+    }
+
+    // the lines of the next printed frame that matches (a frame is printed at once: its lines are all in
+    // when the next frame starts, or when no line has come for a moment)
+    public List<string> WaitForFrame(Func<List<string>, bool> match, string what, TimeSpan? timeout = null)
+    {
+        DateTime end = DateTime.UtcNow + (timeout ?? s_DefaultTimeout);
+        while (true)
         {
-            int stop;
-            while ((stop = m_Lines.FindIndex(m_iReadFrom, line => line.StartsWith("--- frame "))) < 0 && Monitor.Wait(m_Lines, 100))
+            WaitFor(line => line.StartsWith("--- frame "), "a frame with " + what, end - DateTime.UtcNow);
+            lock (m_Lines)
             {
+                int stop;
+                while ((stop = m_Lines.FindIndex(m_iReadFrom, line => line.StartsWith("--- frame "))) < 0 && Monitor.Wait(m_Lines, 100))
+                {
+                }
+                List<string> frame = m_Lines.GetRange(m_iReadFrom, (stop < 0 ? m_Lines.Count : stop) - m_iReadFrom);
+                if (match(frame))
+                {
+                    m_iReadFrom += frame.Count;
+                    return frame;
+                }
             }
-            int start = m_Lines.FindLastIndex(m_iReadFrom - 1, line => line.StartsWith("--- frame "));
-            return m_Lines.GetRange(start + 1, (stop < 0 ? m_Lines.Count : stop) - start - 1);
         }
     }
 
@@ -116,6 +130,17 @@ public sealed class GameRun : ScreenReader
     }
 
     public bool WaitForExit(TimeSpan timeout) => m_Process.WaitForExit((int)timeout.TotalMilliseconds);
+
+    // quits from the dance menu as a player of the trial does: Back, past the Buy screen, Exit To Dashboard
+    public void ExitToDashboard()
+    {
+        Type("Back");
+        WaitFor("A: Purchase");
+        Type("B");
+        WaitFor("Exit To Dashboard");
+        Type("DPadDown", "A");
+        Assert.True(WaitForExit(TimeSpan.FromSeconds(10)), "the game did not end");
+    }
 
     public override void Dispose()
     {
