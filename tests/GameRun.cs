@@ -131,10 +131,11 @@ public sealed class GameRun : ScreenReader
 
     public bool WaitForExit(TimeSpan timeout) => m_Process.WaitForExit((int)timeout.TotalMilliseconds);
 
-    // quits from the dance menu as a player of the trial does: Back, past the Buy screen, Exit To Dashboard
+    // quits from the dance menu as a player of the trial does: Back, past the Buy screen, Exit To Dashboard;
+    // a moment first, as menus that were just left save the settings when they finish leaving
     public void ExitToDashboard()
     {
-        Type("Back");
+        Type("wait 1000", "Back");
         WaitFor("A: Purchase");
         Type("B");
         WaitFor("Exit To Dashboard");

@@ -28,7 +28,6 @@ public class LightingJobTests
             game.WaitFor("Purchase The Full Version");
             game.Type("B");
             game.WaitFor("Freestyle With Player Avatars");
-            game.Type("wait 1000");     // the lighting menu saves as it leaves, half a second after the cap
             game.ExitToDashboard();
         }
 
