@@ -158,7 +158,7 @@ public class FullAnimationRuleTests
         File.WriteAllText(Path.Combine(root, "Dance0.anim"), "frames 10 100\nkey 3 12 5 5 5\n");
         File.WriteAllText(Path.Combine(root, "Dance1.anim"), "frames 10 100\n");
 
-        CustomAvatarAnimationData clip = Process(root, "Dance", 2, 0, 14, new Vector3(8, 0, 0), new Vector3(0, 0, 4), MathHelper.Pi);
+        CustomAvatarAnimationData clip = Process(root, "Dance", 2, 0, 14, new Vector3(8, 0, 0), new Vector3(0, 0, 4), (float)Math.PI);
         Assert.Equal(15 * GLOBALS.iAssumedBones, clip.Keyframes.Count);
         Assert.Equal(TimeSpan.FromMilliseconds(1400), clip.Keyframes[^1].Time);
         Assert.Equal(TimeSpan.FromMilliseconds(1500), clip.Length);

@@ -11,6 +11,7 @@ public class BrowseMusicJobTests
         Guide.s_bTrialAnswer = false;
         Wave.Write(Path.Combine(InProcessGameRun.MusicFolder, "one.wav"), "Loud Then Quiet", "Test Artist", "Test Album", "Test Genre", true, true, false, false, false);
         Wave.Write(Path.Combine(InProcessGameRun.MusicFolder, "two.wav"), "Second Song", "Test Artist", "Test Album", "Test Genre", true, true, true);
+        File.WriteAllLines(Path.Combine(InProcessGameRun.MusicFolder, "Party.m3u"), new[] { "#EXTM3U", "two.wav" });
 
         using InProcessGameRun game = new();
         game.WaitFor("Press Start");
@@ -22,7 +23,17 @@ public class BrowseMusicJobTests
         game.WaitFor("Media Sources");
         game.Type("A");
         game.WaitFor("Categories");
-        game.Type("DPadDown", "DPadDown", "A");
+
+        // a playlist lists its songs; backing out returns to the categories
+        game.Type("DPadUp", "DPadUp", "A");
+        game.WaitFor("Party");
+        game.Type("A");
+        List<string> songs = game.WaitForFrame(frame => frame.Contains("Second Song") && frame.Contains("Songs"), "the playlist's songs");
+        Assert.DoesNotContain("Loud Then Quiet", songs);
+        game.Type("B", "B");
+        game.WaitForFrame(frame => frame.Contains("Categories") && !frame.Contains("Playlists"), "the categories again");
+
+        game.Type("DPadUp", "A");
         Assert.Contains("Play All Songs In Selected Item", game.WaitForFrame("Test Album"));
         game.Type("Y");
 

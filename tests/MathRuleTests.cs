@@ -29,7 +29,7 @@ public class MathRuleTests
     {
         Assert.Equal(0f, MATH3D.PhiBetweenTwoPoints(Vector3.Zero, new Vector3(0, 5, 0)));
         Assert.Equal(0f, MATH3D.ThetaBetweenTwoPoints(Vector3.Zero, new Vector3(0, 5, 0)));
-        Assert.Equal(MathHelper.Pi, MATH3D.ThetaBetweenTwoPoints(Vector3.Zero, new Vector3(0, -5, 0)), 4);
+        Assert.Equal((float)Math.PI, MATH3D.ThetaBetweenTwoPoints(Vector3.Zero, new Vector3(0, -5, 0)), 4);
     }
 
     [Fact]

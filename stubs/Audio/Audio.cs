@@ -87,26 +87,22 @@ namespace Microsoft.Xna.Framework.Audio
         public void Dispose() { }
     }
 
-    public class Cue : IDisposable
+    public class Cue
     {
         internal Cue(string szName) { Name = szName; }
 
         public string Name { get; private set; }
-        public bool IsPlaying { get; private set; }
         public bool IsPaused { get; private set; }
 
-        public void Play() { Set(true, false, "play"); }
-        public void Pause() { Set(IsPlaying, true, "pause"); }
-        public void Resume() { Set(IsPlaying, false, "resume"); }
-        public void Stop(AudioStopOptions options) { Set(false, false, "stop"); }
+        public void Play() { Set(false, "play"); }
+        public void Pause() { Set(true, "pause"); }
+        public void Resume() { Set(false, "resume"); }
+        public void Stop(AudioStopOptions options) { Set(false, "stop"); }
 
-        void Set(bool bPlaying, bool bPaused, string szWhat)
+        void Set(bool bPaused, string szWhat)
         {
-            IsPlaying = bPlaying;
             IsPaused = bPaused;
             Host.WriteLine("sound: " + szWhat + " " + Name);
         }
-
-        public void Dispose() { }
     }
 }

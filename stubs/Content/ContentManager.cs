@@ -15,7 +15,7 @@ namespace Microsoft.Xna.Framework.Content
         public ContentLoadException(string message) : base(message) { }
     }
 
-    public class ContentManager : IDisposable
+    public class ContentManager
     {
         readonly Dictionary<string, object> m_LoadedAssets = new Dictionary<string, object>();
 
@@ -64,7 +64,5 @@ namespace Microsoft.Xna.Framework.Content
             lock (m_LoadedAssets)
                 m_LoadedAssets.Clear();
         }
-
-        public void Dispose() { Unload(); }
     }
 }

@@ -54,7 +54,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public static Color Blue { get { return new Color(0, 0, 255); } }
         public static Color Purple { get { return new Color(128, 0, 128); } }
         public static Color Gray { get { return new Color(128, 128, 128); } }
-        public static Color CornflowerBlue { get { return new Color(100, 149, 237); } }
     }
 
     public struct Viewport

@@ -46,14 +46,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class ModelMesh
     {
-        internal ModelMesh(string szName, ModelBone parentBone)
+        internal ModelMesh(ModelBone parentBone)
         {
-            Name = szName;
             ParentBone = parentBone;
             Effects = new ReadOnlyCollection<Effect>(new Effect[] { new BasicEffect() });
         }
 
-        public string Name { get; private set; }
         public ModelBone ParentBone { get; private set; }
         public ReadOnlyCollection<Effect> Effects { get; private set; }
 
@@ -97,7 +95,7 @@ namespace Microsoft.Xna.Framework.Graphics
                 }
                 else if (words[0] == "mesh")
                 {
-                    meshes.Add(new ModelMesh(words[1], bones[int.Parse(words[2], CultureInfo.InvariantCulture)]));
+                    meshes.Add(new ModelMesh(bones[int.Parse(words[2], CultureInfo.InvariantCulture)]));
                 }
                 else
                 {
@@ -110,9 +108,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectTechnique
     {
-        internal EffectTechnique(string szName) { Name = szName; }
-
-        public string Name { get; private set; }
     }
 
     public class EffectParameter
@@ -128,9 +123,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class Effect
     {
-        internal Effect(string szTechnique, params string[] parameterNames)
+        internal Effect(params string[] parameterNames)
         {
-            Techniques = new ReadOnlyCollection<EffectTechnique>(new[] { new EffectTechnique(szTechnique) });
+            Techniques = new ReadOnlyCollection<EffectTechnique>(new[] { new EffectTechnique() });
             CurrentTechnique = Techniques[0];
             Parameters = parameterNames.Select(szName => new EffectParameter(szName)).ToList().AsReadOnly();
         }
@@ -148,7 +143,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class BasicEffect : Effect
     {
-        public BasicEffect() : base("BasicEffect", "World", "View", "Projection")
+        public BasicEffect() : base("World", "View", "Projection")
         {
             DirectionalLight0 = new BasicDirectionalLight();
             DirectionalLight1 = new BasicDirectionalLight();
@@ -159,11 +154,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public Matrix View { get; set; }
         public Matrix Projection { get; set; }
         public bool PreferPerPixelLighting { get; set; }
-        public bool LightingEnabled { get; set; }
         public BasicDirectionalLight DirectionalLight0 { get; private set; }
         public BasicDirectionalLight DirectionalLight1 { get; private set; }
         public BasicDirectionalLight DirectionalLight2 { get; private set; }
 
-        public void EnableDefaultLighting() { LightingEnabled = true; }
+        public void EnableDefaultLighting() { }
     }
 }

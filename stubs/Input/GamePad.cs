@@ -70,7 +70,6 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct GamePadCapabilities
     {
-        public bool IsConnected { get { return true; } }
         public bool HasLeftXThumbStick { get { return true; } }
         public bool HasRightXThumbStick { get { return true; } }
     }
@@ -83,8 +82,6 @@ namespace Microsoft.Xna.Framework.Input
         {
             m_Buttons = buttons;
         }
-
-        public bool IsConnected { get { return true; } }
 
         public GamePadThumbSticks ThumbSticks
         {

@@ -65,7 +65,7 @@ namespace Microsoft.Xna.Framework.Media
         public static float Volume { get; set; }
         public static bool IsVisualizationEnabled { get; set; }
         public static bool GameHasControl { get { return true; } }
-        public static TimeSpan PlayPosition { get { return s_tsPositionAtClockStart + s_Clock.Elapsed; } }
+        static TimeSpan PlayPosition { get { return s_tsPositionAtClockStart + s_Clock.Elapsed; } }
 
         public static void Play(Song song)
         {

@@ -29,8 +29,6 @@ namespace Microsoft.Xna.Framework.Net
 
     public class PacketReader : BinaryReader
     {
-        public PacketReader() : this(new byte[0]) { }
-
         // what a session would deliver of another gamer's packet
         internal PacketReader(byte[] data) : base(new MemoryStream(data)) { }
 
