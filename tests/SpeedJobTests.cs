@@ -29,5 +29,11 @@ public class SpeedJobTests
         game.WaitFor("Purchase The Full Version");
         game.Type("B");
         game.WaitForFrame(frame => frame.Contains("Speed: < 100% >") && !frame.Contains("Purchase The Full Version"), "the speed kept at 100%");
+
+        // A on the speed entry leaves frame-step
+        game.Type("X");
+        game.WaitFor("Speed: < Frame Step >");
+        game.Type("A");
+        game.WaitForFrame(frame => frame.Contains("Speed: < 100% >") && frame.Contains("avatars: 4 drawn, 4 moving"), "dancing at 100% again");
     }
 }

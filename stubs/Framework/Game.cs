@@ -69,7 +69,6 @@ namespace Microsoft.Xna.Framework
 
         public override void Initialize() { LoadContent(); }
         protected virtual void LoadContent() { }
-        protected virtual void UnloadContent() { }
         public virtual void Draw(GameTime gameTime) { }
     }
 
@@ -185,10 +184,7 @@ namespace Microsoft.Xna.Framework
         {
             foreach (GameComponent component in Components.ToArray())
                 component.Initialize();
-            LoadContent();
         }
-
-        protected virtual void LoadContent() { }
 
         protected virtual void Update(GameTime gameTime)
         {
@@ -202,11 +198,6 @@ namespace Microsoft.Xna.Framework
                 component.Draw(gameTime);
         }
 
-        public void Dispose()
-        {
-            Dispose(true);
-        }
-
-        protected virtual void Dispose(bool disposing) { }
+        public void Dispose() { }
     }
 }

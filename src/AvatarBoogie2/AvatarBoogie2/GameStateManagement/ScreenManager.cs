@@ -55,15 +55,6 @@ namespace GameStateManagement
         }
 
         //=================================================================================
-        protected override void UnloadContent()
-        {
-            foreach ( GameScreen screen in m_Screens )
-            {
-                screen.UnloadContent();
-            }
-        }
-
-        //=================================================================================
         /// <summary>
         /// Reads the controllers, then updates each screen from the top of the stack down:
         /// only the topmost active screen gets the input, and screens below it are told
