@@ -174,10 +174,17 @@ public sealed class InProcessGameRun : ScreenReader
 
         m_Thread = new Thread(() =>
         {
-            using (m_Game = new GameStateManagementGame(new string[0]))
+            try
             {
-                GLOBALS.Game = m_Game;
-                m_Game.Run();
+                using (m_Game = new GameStateManagementGame(new string[0]))
+                {
+                    GLOBALS.Game = m_Game;
+                    m_Game.Run();
+                }
+            }
+            catch (Exception e)
+            {
+                AddLine("exception: " + e);
             }
             m_bEnded = true;
         });

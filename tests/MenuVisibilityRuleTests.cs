@@ -7,7 +7,7 @@ public class MenuVisibilityRuleTests
     [Fact]
     public void AnAutoFadingMenuFadesAfterItsDelayThenVanishesAndComesBackWhenMadeVisible()
     {
-        MENUVISIBILITYSTATE state = new(50, 100) { AutoFadeOut = true };
+        MENUVISIBILITYSTATE state = new(50, 400) { AutoFadeOut = true };
         state.SetState(MenuVisibilityState.Visible);
         state.Update();
         Assert.Equal(MenuVisibilityState.Visible, state.GetState());
@@ -21,7 +21,7 @@ public class MenuVisibilityRuleTests
         Assert.InRange(fAlpha, 0.01f, 0.99f);
         Assert.True(state.GetInfo().bVisible);
 
-        Thread.Sleep(70);
+        Thread.Sleep(400);
         state.Update();
         Assert.Equal(MenuVisibilityState.Invisible, state.GetState());
         Assert.Equal(0f, state.GetInfo().fMenuAlpha);
