@@ -44,6 +44,8 @@ namespace Microsoft.Xna.Framework.Media
     public static class MediaPlayer
     {
         const int iWindow = 2 * VisualizationData.iBins;
+        static readonly double[] s_Cos = Enumerable.Range(0, iWindow).Select(i => Math.Cos(2 * Math.PI * i / iWindow)).ToArray();
+        static readonly double[] s_Sin = Enumerable.Range(0, iWindow).Select(i => Math.Sin(2 * Math.PI * i / iWindow)).ToArray();
         static readonly Random s_Random = new Random();
         static readonly Stopwatch s_Clock = new Stopwatch();
         static TimeSpan s_tsPositionAtClockStart;
@@ -186,9 +188,9 @@ namespace Microsoft.Xna.Framework.Media
                 double dReal = 0, dImaginary = 0;
                 for (int n = 0; n < iWindow; n++)
                 {
-                    double dAngle = 2 * Math.PI * k * n / iWindow;
-                    dReal += samples[iStart + n] * Math.Cos(dAngle);
-                    dImaginary -= samples[iStart + n] * Math.Sin(dAngle);
+                    int iAngle = k * n % iWindow;
+                    dReal += samples[iStart + n] * s_Cos[iAngle];
+                    dImaginary -= samples[iStart + n] * s_Sin[iAngle];
                 }
                 double dMagnitude = Math.Sqrt(dReal * dReal + dImaginary * dImaginary) / (iWindow / 2);
                 double dDecibels = 20 * Math.Log10(dMagnitude + 1e-12);

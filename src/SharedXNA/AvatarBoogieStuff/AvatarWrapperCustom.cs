@@ -138,26 +138,26 @@ namespace GameStateManagement
         {
             TimeSpan tsElapsed = TimeSpan.FromTicks( (long)( gameTime.ElapsedGameTime.Ticks * AnimationSpeed ) );
 
-            FullBoneList BaseBones;
+            IList<Matrix> BaseBones;
             if ( m_AnimationSource == AnimationSource.Preset )
             {
                 m_PresetAnimation.Update( tsElapsed, m_bLooping );
-                BaseBones = new FullBoneList( m_PresetAnimation.BoneTransforms );
+                BaseBones = m_PresetAnimation.BoneTransforms;
                 m_Expression = m_PresetAnimation.Expression;
             }
             else
             {
                 UpdateCustomPosition( tsElapsed );
-                BaseBones = AnimationTrackEntry.SampleKeyframes( m_CustomAnimation.m_CustomAvatarAnimationDataProcessed, m_tsCustomPosition, FullBoneList.AllBones );
+                BaseBones = AnimationTrackEntry.SampleKeyframes( m_CustomAnimation.m_CustomAvatarAnimationDataProcessed, m_tsCustomPosition, FullBoneList.AllBones ).MatrixList;
             }
 
             // followers dance what the player danced a moment ago
             if ( FollowMode && FollowBoneList != null )
             {
-                BaseBones = FollowBoneList;
+                BaseBones = FollowBoneList.MatrixList;
             }
 
-            m_AnimationManager.Update( tsElapsed, new List<Matrix>( BaseBones.MatrixList ) );
+            m_AnimationManager.Update( tsElapsed, new List<Matrix>( BaseBones ) );
             m_CurrentBones = m_AnimationManager.CurrentBoneTransforms;
         }
 
