@@ -3,7 +3,7 @@ namespace Tests;
 public class FreestyleJobTests
 {
     [Fact]
-    public void ThePlayersAvatarJoinsDancesTheOverlaysMovesAndFollowersCopyItInTheTrialsMoves()
+    public void ThePlayersAvatarJoinsDancesTheOverlaysMovesAndFollowersCopyItInTheTrialsMovesUntilAnsweredNo()
     {
         using GameRun game = new();
         game.WaitFor("Press Start");
@@ -45,5 +45,12 @@ public class FreestyleJobTests
         game.WaitFor("Exit Freestyle Mode?");
         game.Type("A");
         game.WaitForFrame(frame => frame.Contains("Freestyle With Player Avatars") && frame.Any(line => line.StartsWith("avatars: 4 drawn")), "the dance menu without the player's avatar");
+
+        // answering No after a Yes session: the others dance their own dance, not the last copied pose
+        game.Type("A");
+        game.WaitFor("follow your dance moves?");
+        game.Type("B");
+        List<string> own = game.WaitForFrame(frame => !frame.Contains("follow your dance moves?") && frame.Any(line => line.StartsWith("avatars: 5 drawn")), "freestyle after the question");
+        Assert.Contains("avatars: 5 drawn, 4 moving", own);
     }
 }

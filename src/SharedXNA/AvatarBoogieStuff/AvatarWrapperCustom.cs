@@ -30,8 +30,11 @@ namespace GameStateManagement
         public Vector3 Rotation;
         public float Scale = 1.0f;
         public float AnimationSpeed = 1.0f;
-        public bool FollowMode;
         public FullBoneList FollowBoneList;
+
+        // the copied pose goes when follow mode ends: a follower without a fresh one dances its own animation
+        bool m_bFollowMode;
+        public bool FollowMode { get { return m_bFollowMode; } set { m_bFollowMode = value; if ( !value ) FollowBoneList = null; } }
 
         //=================================================================================
         // Avatars need no shared device resources on this platform; each renderer loads its own.
