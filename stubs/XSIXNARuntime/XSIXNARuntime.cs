@@ -36,14 +36,10 @@ namespace XSIXNARuntime
         }
     }
 
+    // the placeholder models carry no animation, so no clip is ever played back
     public class XSIAnimationContent
     {
-        TimeSpan m_tsPosition;
-
-        public void PlayBack(TimeSpan elapsedTime, float fBlend)
-        {
-            m_tsPosition += elapsedTime;
-        }
+        public void PlayBack(TimeSpan elapsedTime, float fBlend) { }
     }
 
     public class XSIAnimationData
