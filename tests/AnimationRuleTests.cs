@@ -113,6 +113,14 @@ public class AnimationRuleTests
         same.Update(MS(200));
         same.GetBoneTransformsAndFadeValue(out FullBoneList again, out float fAgainFade);
         Assert.Equal((2f, 1f), (Height(again, iClavicleLeft), fAgainFade));
+
+        // while the next waits, the fade is the playing animation's
+        AnimationTrack fadingIn = new(300);
+        fadingIn.StartAnimation(Clip("Up", 10, iClavicleLeft), bones, 200, 0, false);
+        fadingIn.StartAnimation(Clip("Still", 10), bones, 0, 0, true);
+        fadingIn.Update(MS(100));
+        fadingIn.GetBoneTransformsAndFadeValue(out _, out float fQueuedFade);
+        Assert.Equal(0.5f, fQueuedFade, 3);
     }
 
     [Fact]
@@ -184,5 +192,19 @@ public class FullAnimationRuleTests
         Assert.Equal(TimeSpan.Zero, clip.Keyframes[0].Time);
         Assert.Equal(new Vector3(0, 1, 0), clip.Keyframes[8].Transform.Translation);
         Assert.Equal(TimeSpan.FromMilliseconds(500), clip.Length);
+    }
+
+    [Fact]
+    public void AFrameRangeStartingInOrPastTheFirstSubAnimationRunsOnFromTimeZeroWithoutAGap()
+    {
+        string root = ScreenReader.NewFolder();
+        File.WriteAllText(Path.Combine(root, "Long0.anim"), "frames 10 100\n");
+        File.WriteAllText(Path.Combine(root, "Long1.anim"), "frames 10 100\n");
+
+        CustomAvatarAnimationData across = Process(root, "Long", 2, 3, 14, Vector3.Zero, Vector3.Zero, 0);
+        Assert.Equal(Enumerable.Range(0, 12).Select(f => TimeSpan.FromMilliseconds(100 * f)), across.Keyframes.Where(k => k.Bone == 0).Select(k => k.Time));
+
+        CustomAvatarAnimationData second = Process(root, "Long", 2, 12, 16, Vector3.Zero, Vector3.Zero, 0);
+        Assert.Equal(Enumerable.Range(0, 5).Select(f => TimeSpan.FromMilliseconds(100 * f)), second.Keyframes.Where(k => k.Bone == 0).Select(k => k.Time));
     }
 }

@@ -100,7 +100,7 @@ namespace GameStateManagement
                 {
                     case AnimationTrackState.Queued:
                     {
-                            return m_Pending.CurrentFadeOut;
+                            return m_Current.CurrentFade;
                     }
 
                     case AnimationTrackState.Playing:
@@ -175,6 +175,9 @@ namespace GameStateManagement
         }
         private float GetCrossFadeValue()
         {
+            //  A crossfade begun with no time left is already done
+            if (m_fCrossfadeDurationCurrent <= 0.0f)
+                return 1.0f;
             float fCrossfade = (float)(m_CrossfadeElapsed.TotalMilliseconds / m_fCrossfadeDurationCurrent);
             fCrossfade = Math.Min(fCrossfade, 1.0f);
             return fCrossfade;

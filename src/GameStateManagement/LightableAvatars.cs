@@ -3,7 +3,8 @@ using Microsoft.Xna.Framework;
 namespace GameStateManagement
 {
     /// <summary>
-    /// The avatars as a lightable group: each avatar is a section of one model, lit by its directional light.
+    /// The avatars as a lightable group: each avatar is a section of one model, lit by its directional light;
+    /// one section over all of them counts the avatars as its models.
     /// </summary>
     class LightableAvatars : ILightableObjectGroup
     {
@@ -30,8 +31,8 @@ namespace GameStateManagement
 
         public void SetLightingDirectional( int iSection, int iModel, Vector3 vcColor, Vector3 vAngle )
         {
-            m_AvatarFrames[iSection].LightColor = vcColor;
-            m_AvatarFrames[iSection].LightDirection = vAngle;
+            m_AvatarFrames[iSection + iModel].LightColor = vcColor;
+            m_AvatarFrames[iSection + iModel].LightDirection = vAngle;
         }
 
         public void SetDefaultLighting()

@@ -4,7 +4,8 @@ using XSIXNARuntime;
 namespace GameStateManagement
 {
     /// <summary>
-    /// The dance floor's models as a lightable group: each model is a section, each of its meshes lit by a color.
+    /// The dance floor's models as a lightable group: each model is a section, each of its meshes lit by a color;
+    /// one section over all of them counts the meshes on through the models.
     /// </summary>
     class LightableSceneModels : ILightableObjectGroup
     {
@@ -27,6 +28,11 @@ namespace GameStateManagement
 
         public void SetLightingDirectional( int iSection, int iModel, Vector3 vcColor, Vector3 vAngle )
         {
+            while ( iModel >= GetMeshesInSection( iSection ) )
+            {
+                iModel -= GetMeshesInSection( iSection );
+                iSection++;
+            }
             m_Models[iSection].GetMeshColors()[iModel] = vcColor;
         }
 

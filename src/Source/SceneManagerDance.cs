@@ -112,9 +112,10 @@ namespace GameStateManagement
             int iPlayerAvatars = NumPlayerAvatars();
 
             m_iFollowAssignments = new int[m_AvatarFrame.Count];
-            SortedList<float, int> list = new SortedList<float, int>();
+            // keyed on the index too, as two avatars may stand at the same X
+            SortedList<(float, int), int> list = new SortedList<(float, int), int>();
             for (int i = 0; i < m_AvatarFrame.Count; i++)
-                list.Add(-m_AvatarFrame[i].AvatarPosition.m_v.X, i);
+                list.Add((-m_AvatarFrame[i].AvatarPosition.m_v.X, i), i);
             for (int i = 0; i < list.Count; i++)
             {
                 int ic = list.Values[i];
@@ -332,6 +333,7 @@ namespace GameStateManagement
                     i--;
                 }
             }
+            UpdateLightingManagerWithAvatars();
         }
 
         public bool RemoveAllAvatars()

@@ -56,7 +56,7 @@ namespace GameStateManagement
         /// <param name="f"></param>
         public void SetBlend(float f)
         {
-            Blend = 1f;
+            Blend = f;
         }
 
         public Vector3 InitialCameraPosition

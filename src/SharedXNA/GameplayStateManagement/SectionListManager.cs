@@ -60,6 +60,7 @@ namespace GameStateManagement
                 else
                 {
                     m_Sections = new Section[1]; //the selection of colors runs all stadium long, so we only need one speical selection array
+                    m_Sections[0].iEnd = iTotalNumModels - 1;
                 }
 
                 for( int i = 0;i < m_Sections.Length;i++ )

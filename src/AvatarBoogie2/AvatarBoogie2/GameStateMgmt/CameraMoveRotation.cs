@@ -27,6 +27,8 @@ namespace GameStateManagement
             // we always take the shorter path
             if ((m_CRSTo.Phi - m_CRSFrom.Phi) > GLOBALS.M_PI)
                 m_CRSTo.Phi -= 2 * GLOBALS.M_PI;
+            else if ((m_CRSFrom.Phi - m_CRSTo.Phi) > GLOBALS.M_PI)
+                m_CRSTo.Phi += 2 * GLOBALS.M_PI;
 
 
             m_CameraInterest = CameraInterest;

@@ -5,7 +5,7 @@ namespace GameStateManagement {
     /// Bones of the avatar skeleton that the animation processing treats specially, numbered as the renderer's bones.
     /// </summary>
     internal enum AnimationBone {
-        Root = AvatarBone.Root,
-        CenterHead = AvatarBone.Head,
+        Root = (int)AvatarBone.Root,
+        CenterHead = (int)AvatarBone.Head,
     }//end enum AnimationBone
 }//end namespace

@@ -53,11 +53,13 @@ namespace GameStateManagement {
 
         void ThreadProc() {
             while (this.m_MyCPUIndex == -1) {
-                for (int i = 0; i < m_bCPUsInUse.Length; i++) {
-                    if (!m_bCPUsInUse[i]) {
-                        m_bCPUsInUse[i] = true;
-                        this.m_MyCPUIndex = i;
-                        break;
+                lock (m_bCPUsInUse) {
+                    for (int i = 0; i < m_bCPUsInUse.Length; i++) {
+                        if (!m_bCPUsInUse[i]) {
+                            m_bCPUsInUse[i] = true;
+                            this.m_MyCPUIndex = i;
+                            break;
+                        }
                     }
                 }
                 Thread.Sleep(50);//check again in a little bit..
@@ -193,7 +195,7 @@ namespace GameStateManagement {
 
                     if (bKeep) {
                         CustomAvatarAnimation.AvatarKeyFrame aframe = data.Keyframes[k];
-                        //record the time of the first kept frame; it is subtracted from every kept frame so the clip starts at zero
+                        //record the time of the first kept frame; it is subtracted from the kept frames of its sub clip so the clip starts at zero
                         if (overallKeyframeCounter == iStartIndex) {
                             firstFrameOffset = aframe.Time;
                         }
@@ -211,7 +213,10 @@ namespace GameStateManagement {
                     overallKeyframeCounter++;
                 }//end check keyframes
 
-                accumTime = keysToKeep[keysToKeep.Count - 1].Time + tsDuration;//adjust accumulated duration for next subclip
+                if (keysToKeep.Count > 0) {
+                    accumTime = keysToKeep[keysToKeep.Count - 1].Time + tsDuration;//adjust accumulated duration for next subclip
+                    firstFrameOffset = new TimeSpan(0);//accumTime already has it taken off
+                }
             }//end loop through all animations
 
             ProcessSlideAndOffset(this.vSlide, this.vOffset, keysToKeep, accumTime);
