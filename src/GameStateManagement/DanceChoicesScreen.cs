@@ -124,6 +124,7 @@ namespace GameStateManagement
                     return;
 
                 case "Synchronization":
+                    m_PreviousChoices.Add(selectedEntry);
                     {
                         NestedMenuChoiceEventArgs args = new NestedMenuChoiceEventArgs(e.PlayerIndex, m_PreviousChoices);
                         MenuItemsChosen(sender, args);

@@ -153,6 +153,7 @@ namespace GameStateManagement
                 {
                     if ( HELPER.StringsAreIdenticalI ( entry.Text, sEntry) )
                     {
+                        selectedEntry = menuEntries.IndexOf(entry) ;
                         entry.OnSelectEntry(PlayerIndex.One) ;
                         GLOBALS.TestExecutorComponent.ScreenIsDoneMakingSelection();
                         break ;
@@ -219,10 +220,10 @@ namespace GameStateManagement
             {
                 bool bDontPlaySound = false;
 
-                if (HELPER.StringsAreIdenticalI(menuEntries[0].Text, "Dummy"))
+                if (menuEntries.Count > 0 && HELPER.StringsAreIdenticalI(menuEntries[0].Text, "Dummy"))
                     bDontPlaySound = true;
 
-                if (HELPER.StringsAreIdenticalI(menuEntries[0].Text, ""))
+                if (menuEntries.Count > 0 && HELPER.StringsAreIdenticalI(menuEntries[0].Text, ""))
                     bDontPlaySound = true;
 
                 // If there's only one menu item, don't play the woop sound, because it's stupid

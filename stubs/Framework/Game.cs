@@ -129,6 +129,9 @@ namespace Microsoft.Xna.Framework
             get { return m_GraphicsDeviceManager == null ? null : m_GraphicsDeviceManager.GraphicsDevice; }
         }
 
+        // no window and no Guide overlay here: the game always has the focus
+        public bool IsActive { get { return true; } }
+
         public void Exit() { m_bExit = true; }
         public void ResetElapsedTime() { m_bResetElapsedTime = true; }
 

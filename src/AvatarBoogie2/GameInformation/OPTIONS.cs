@@ -136,6 +136,10 @@ namespace GameStateManagement
                 {
                     bSuccess = false;
                 }
+                finally
+                {
+                    C.Close();
+                }
             }
 
             if (container != null)

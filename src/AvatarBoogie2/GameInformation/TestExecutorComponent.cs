@@ -176,7 +176,7 @@ namespace GameStateManagement
             {
                 int iDurationInMS = m_Timer.GetElapsedMS();
 
-                if (!m_bWaitingForMenuSelect)
+                if (!m_bWaitingForMenuSelect || iDurationInMS > m_TimeoutValue)
                 {   // done waiting
                     m_TimeoutValue = 0;
                     m_Timer = null;
@@ -193,6 +193,7 @@ namespace GameStateManagement
             if (!m_bCurrentlyInCommand)
             {
                 m_Timer = new Timer();
+                HELPER.TryParse(m_TestCommandList[m_iCurrentCommand].szParam[0], out m_DurationToSleep);
                 m_bCurrentlyInCommand = true;
             }
             else
@@ -227,7 +228,7 @@ namespace GameStateManagement
 
                 SignedInGamer eligiblesignedingamer = HELPER.FindEligibleSignedInGamer();
 
-                if (eligiblesignedingamer != null)
+                if (eligiblesignedingamer != null || iDurationInMS > m_TimeoutValue)
                 {
                     // done waiting
                     m_TimeoutValue = 0;

@@ -203,10 +203,10 @@ namespace GameStateManagement
             }
             else
             {
-                fPercentage = (float)m_iCustomMusicDanceSpeed / (float)GLOBALS.iMaxDanceSpeedCustom;
+                fPercentage = (float)m_iDanceSpeedMenuIndex / (float)(GLOBALS.iDanceSpeedsCannedMusic.Length - 1);
             }
             MENUENTRYISBAR bar = new MENUENTRYISBAR(fPercentage, GLOBALS.vSpeedBarSize, GLOBALS.cSpeedBarBackground, Color.White);
-            meDanceSpeed.Tag = bar;
+            (m_bIsCustomMusic ? meDanceSpeedCustomMusic : meDanceSpeed).Tag = bar;
         }
         void UpdateDynamicMenuText()
         {
@@ -590,7 +590,6 @@ namespace GameStateManagement
             {
                 return;
             }
-            SharedSounds.PlayCue("MenuSelect");
             foreach (FullAnimation fa in GLOBALS.SharedFullAnimations.m_AnimationData)
             {
                 screen.AddMenuEntry(fa.szMenuName, fa.szMenuHelpText, null);
@@ -1067,7 +1066,7 @@ namespace GameStateManagement
 
                             // canned music and for some reason you're in frame mode with a non-0 speed,
                             // get out right away!!!
-                            if (GLOBALS.iDanceSpeedsCannedMusic[m_iDanceSpeedMenuIndex] != 0)
+                            if ((!m_bIsCustomMusic) && (GLOBALS.iDanceSpeedsCannedMusic[m_iDanceSpeedMenuIndex] != 0))
                             {
                                 m_SceneManagerDance.DisableFrameAdvanceMode();
                             }

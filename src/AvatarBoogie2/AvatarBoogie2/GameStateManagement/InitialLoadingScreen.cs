@@ -38,6 +38,7 @@ namespace GameStateManagement
                 {
                     GLOBALS.StorageDevice = Guide.EndShowStorageDeviceSelector( m_StorageDeviceResult );
                     HELPER.SetUpAbstractionFolder( GLOBALS.StorageDevice );
+                    m_StorageDeviceResult = null;   // asked again if cancelled
                 }
             }
             else if ( !m_bDanceScreenLoading && ScreenState == ScreenState.Active )

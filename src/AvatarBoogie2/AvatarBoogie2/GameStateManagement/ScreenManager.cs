@@ -67,7 +67,7 @@ namespace GameStateManagement
             m_ScreensToUpdate.Clear();
             m_ScreensToUpdate.AddRange( m_Screens );
 
-            bool otherScreenHasFocus = false;
+            bool otherScreenHasFocus = !Game.IsActive;
             bool coveredByOtherScreen = false;
 
             while ( m_ScreensToUpdate.Count > 0 )

@@ -130,6 +130,9 @@ namespace GameStateManagement
 
         public static void Unload()
         {
+            if (!m_bContentLoaded)
+                return;
+
             // this needs to be done for the WaveBanks
             for (int i=0; i < m_szWaveBanks.Length; i++)
             {
@@ -140,6 +143,7 @@ namespace GameStateManagement
             m_Engine.Dispose();
             m_SoundBank = null;
             m_Engine = null;
+            m_bContentLoaded = false;
         }
 
 

@@ -342,7 +342,7 @@ namespace GameStateManagement
         {
             char[] cRetVal = new char[uiSize];
             
-            for (int i = 0; i < uiSize; i++)
+            for (int i = 0; i < uiSize && i < s.Length; i++)
 	        {
 		        cRetVal[i] = s[i];
 	        }
@@ -894,7 +894,7 @@ namespace GameStateManagement
 
             minutesSeconds = ts.Minutes.ToString("D2") + ":" + ts.Seconds.ToString("D2");
 
-            if (ts.TotalHours > 0.0)
+            if (ts.TotalHours >= 1.0)
             {
                 minutesSeconds = ts.Hours.ToString("D2") + ":" + minutesSeconds;
             }

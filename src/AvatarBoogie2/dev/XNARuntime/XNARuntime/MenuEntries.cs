@@ -42,7 +42,7 @@ namespace GameStateManagement
 
         public string HelpText
         {
-            get { string s = ""; foreach (string ss in helptext) { s += ss + '\n'; } s = s.TrimEnd('\n'); return s; }
+            get { string s = ""; if (helptext != null) foreach (string ss in helptext) { s += ss + '\n'; } s = s.TrimEnd('\n'); return s; }
             set { helptext = value.Split('\n'); }
         }
 
@@ -159,7 +159,7 @@ namespace GameStateManagement
                 if (m_SpecificColor.HasValue) color = m_SpecificColor.Value;
                 else color = p_color;               
                 color.A = bTransitionAlpha;
-                color.A -= bMenuTransparency;
+                color.A = (byte)Math.Max(0, color.A - bMenuTransparency);
 
                 if (bEnlargeSelected) origScale = m_fScale + GLOBALS.fMenuScaleAddForSelected * selectionFade;
                 else origScale = m_fScale;
@@ -175,7 +175,7 @@ namespace GameStateManagement
             string CleanedText = HELPER.GetCleanedText(text, f);
 
             Color tmpClr = new Color(0, 0, 0, bTransitionAlpha);
-            tmpClr.A -= bMenuTransparency;
+            tmpClr.A = (byte)Math.Max(0, tmpClr.A - bMenuTransparency);
 
             Vector2 ShadowPosition = position + GLOBALS.vMenuShadowOffset;
             float fScale = origScale* ScreenMath.ScaleFactorVs640();
