@@ -3,11 +3,11 @@ using System.Diagnostics;
 
 namespace GameStateManagement
 {
-	public class Timer2
+	public class StopwatchTimer
 	{
         Stopwatch st = new Stopwatch();
 
-		public Timer2()
+		public StopwatchTimer()
 		{
 			st.Reset();
 			st.Start();
