@@ -205,7 +205,7 @@ namespace GameStateManagement
 
         private void AddMenuEntry(string szText, string szHelpText)
         {
-            AddMenuEntry(szText, szHelpText, (object)null);
+            AddMenuEntry(szText, szHelpText, null);
         }
 
         #endregion

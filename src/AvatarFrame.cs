@@ -253,8 +253,8 @@ namespace GameStateManagement
 
             Matrix avatarTranslationMatrix = Matrix.CreateTranslation(m_AvatarPosition.m_v);
             Vector3 v = ScreenMath.m_LogicalViewport.Project(m_AvatarPosition.m_v, m_Camera.ProjectionMatrix, m_Camera.ViewMatrix, Microsoft.Xna.Framework.Matrix.Identity );
-            m_vScreenPositionOfAvatar2D.X = (float)v.X;
-            m_vScreenPositionOfAvatar2D.Y = (float)v.Y;
+            m_vScreenPositionOfAvatar2D.X = v.X;
+            m_vScreenPositionOfAvatar2D.Y = v.Y;
 
             m_AvatarWrapperCustom.Update( gameTime );
         }

@@ -296,7 +296,7 @@ namespace GameStateManagement
         }
         void SetDanceSpeedCannedMusic(int iSpeed, bool bAdjustPlayState)
         {
-            float fSpeed = (float)iSpeed / 100.0f;
+            float fSpeed = iSpeed / 100.0f;
             m_SceneManagerDance.SetDanceAnimationSpeed(fSpeed);
             float fMag = Math.Abs(fSpeed);
             if (fMag < 0.5f)
@@ -909,7 +909,7 @@ namespace GameStateManagement
                 }
                 else
                 {
-                    ((Game)GLOBALS.Game).Exit();
+                    GLOBALS.Game.Exit();
                 }
 
             }

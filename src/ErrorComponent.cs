@@ -31,7 +31,7 @@ namespace GameStateManagement
 		public override void Initialize()
 		{
 			base.Initialize();
-			this.m_szDebugMessages = new string[6uL];
+			this.m_szDebugMessages = new string[uiNumDebugScreenTextMessages];
 			for (int i = 0; i < this.m_szDebugMessages.Length; i++)
 			{
 				this.m_szDebugMessages[i] = null;
@@ -67,23 +67,23 @@ namespace GameStateManagement
 		public override void Draw(GameTime gameTime)
 		{
 			int iFirstLine = 0;
-			float num = -46f + 5f * (float)iFirstLine;
-			Color white = new Color();
+			float fFirstLineY = -46f + 5f * iFirstLine;
+			Color color = new Color();
 			switch (this.m_State)
 			{
 			case ErrorComponent.ErrorComponentState.NonVisible:
 				return;
 			case ErrorComponent.ErrorComponentState.Displaying:
-				white = Color.White;
-				white.A = 255;
+				color = Color.White;
+				color.A = 255;
 				break;
 			case ErrorComponent.ErrorComponentState.Fading:
-				white = Color.White;
+				color = Color.White;
 				{
-					float num2 = this.m_TimerSinceLastUpdated.GetElapsedMS() - (float)this.iMessageDurationMS;
-					float num3 = 1f - num2 / (float)this.iMessageFadeoutMS;
-					num3 = MathHelper.Clamp(num3, 0f, 1f);
-					white.A = (byte)(255f * num3);
+					float fFadeElapsedMS = this.m_TimerSinceLastUpdated.GetElapsedMS() - (float)this.iMessageDurationMS;
+					float fAlpha = 1f - fFadeElapsedMS / this.iMessageFadeoutMS;
+					fAlpha = MathHelper.Clamp(fAlpha, 0f, 1f);
+					color.A = (byte)(255f * fAlpha);
 					break;
 				}
 			}
@@ -91,7 +91,7 @@ namespace GameStateManagement
 			{
 				if (this.m_szDebugMessages[i] != null)
 				{
-					SharedFonts.DrawString(this.spriteBatch, GLOBALS.FontDebugErrorText, this.m_szDebugMessages[i], new Vector2(0f, num + 5f * (float)i), white, 0.25f, eFontJusitifcation.Left);
+					SharedFonts.DrawString(this.spriteBatch, GLOBALS.FontDebugErrorText, this.m_szDebugMessages[i], new Vector2(0f, fFirstLineY + 5f * i), color, 0.25f, eFontJusitifcation.Left);
 				}
 			}
 		}

@@ -19,7 +19,7 @@ namespace GameStateManagement
             }
             else
             {
-                fPhi = (float)Math.Atan2((double)vToPoint.X, (double)vToPoint.Z);
+                fPhi = (float)Math.Atan2(vToPoint.X, vToPoint.Z);
             }
 
             return fPhi;

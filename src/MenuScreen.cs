@@ -546,8 +546,8 @@ namespace GameStateManagement
             Vector2 vMenuTitlePos = new Vector2(fMenuTitleX, fMenuTitleY);
 
             // Draw the menu title
-            Color underShadowColor = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
-            Color shadowColor = new Color((byte)0, (byte)0, (byte)0, TransitionAlpha);
+            Color underShadowColor = new Color(255, 255, 255, TransitionAlpha);
+            Color shadowColor = new Color(0, 0, 0, TransitionAlpha);
 
             // Move the menu entries up based on the transition
             vMenuTitlePos.Y -= transitionOffset * 10;

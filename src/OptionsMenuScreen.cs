@@ -169,49 +169,49 @@ namespace GameStateManagement
         private void mePictureModeSmallIncrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.PictureMode;
-            ++addr;
-            if (addr >= 9)
+            int iPictureMode = (int)GLOBALS.Options.PictureMode;
+            ++iPictureMode;
+            if (iPictureMode >= 9)
             {
-                addr = 0;
+                iPictureMode = 0;
             }
-            GLOBALS.Options.PictureMode = (GLOBALS.PictureMode)addr;
+            GLOBALS.Options.PictureMode = (GLOBALS.PictureMode)iPictureMode;
             SetMenuEntryText();
         }
         private void mePictureModeSmallDecrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.PictureMode;
-            --addr;
-            if (addr < 0)
+            int iPictureMode = (int)GLOBALS.Options.PictureMode;
+            --iPictureMode;
+            if (iPictureMode < 0)
             {
-                addr = 8;
+                iPictureMode = 8;
             }
-            GLOBALS.Options.PictureMode = (GLOBALS.PictureMode)addr;
+            GLOBALS.Options.PictureMode = (GLOBALS.PictureMode)iPictureMode;
             SetMenuEntryText();
         }
         private void meCameraControlTypeSmallIncrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.cct;
-            ++addr;
-            if (addr == 3)
+            int iCameraControlType = (int)GLOBALS.Options.cct;
+            ++iCameraControlType;
+            if (iCameraControlType == (int)CameraControlType.MAX)
             {
-                addr = 0;
+                iCameraControlType = 0;
             }
-            GLOBALS.Options.cct = (CameraControlType)addr;
+            GLOBALS.Options.cct = (CameraControlType)iCameraControlType;
             SetMenuEntryText();
         }
         private void meCameraControlTypeSmallDecrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.cct;
-            --addr;
-            if (addr < 0)
+            int iCameraControlType = (int)GLOBALS.Options.cct;
+            --iCameraControlType;
+            if (iCameraControlType < 0)
             {
-                addr = 2;
+                iCameraControlType = (int)CameraControlType.MAX - 1;
             }
-            GLOBALS.Options.cct = (CameraControlType)addr;
+            GLOBALS.Options.cct = (CameraControlType)iCameraControlType;
             SetMenuEntryText();
         }
         private void meShuffleCustomMusicSelected(object sender, PlayerIndexEventArgs e)
@@ -235,49 +235,49 @@ namespace GameStateManagement
         private void meFieldOfViewSmallIncrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.iFieldOfView;
-            addr += 5;
-            if (addr > GLOBALS.iFieldOfViewMax)
+            int iFieldOfView = GLOBALS.Options.iFieldOfView;
+            iFieldOfView += 5;
+            if (iFieldOfView > GLOBALS.iFieldOfViewMax)
             {
-                addr = GLOBALS.iFieldOfViewMax;
+                iFieldOfView = GLOBALS.iFieldOfViewMax;
             }
-            GLOBALS.Options.iFieldOfView = addr;
+            GLOBALS.Options.iFieldOfView = iFieldOfView;
             SetMenuEntryText();
         }
         private void meFieldOfViewSmallDecrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.iFieldOfView;
-            addr -= 5;
-            if (addr < GLOBALS.iFieldOfViewMin)
+            int iFieldOfView = GLOBALS.Options.iFieldOfView;
+            iFieldOfView -= 5;
+            if (iFieldOfView < GLOBALS.iFieldOfViewMin)
             {
-                addr = GLOBALS.iFieldOfViewMin;
+                iFieldOfView = GLOBALS.iFieldOfViewMin;
             }
-            GLOBALS.Options.iFieldOfView = addr;
+            GLOBALS.Options.iFieldOfView = iFieldOfView;
             SetMenuEntryText();
         }
         private void meAutoOrbitSpeedSmallIncrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.iAutoOrbitSpeed;
-            ++addr;
-            if (addr > 10)
+            int iAutoOrbitSpeed = GLOBALS.Options.iAutoOrbitSpeed;
+            ++iAutoOrbitSpeed;
+            if (iAutoOrbitSpeed > 10)
             {
-                addr = 10;
+                iAutoOrbitSpeed = 10;
             }
-            GLOBALS.Options.iAutoOrbitSpeed = addr;
+            GLOBALS.Options.iAutoOrbitSpeed = iAutoOrbitSpeed;
             SetMenuEntryText();
         }
         private void meAutoOrbitSpeedSmallDecrease(object sender, PlayerIndexEventArgs e)
         {
             SharedSounds.PlayCue("MenuSelect");
-            int addr = (int)GLOBALS.Options.iAutoOrbitSpeed;
-            --addr;
-            if (addr < 1)
+            int iAutoOrbitSpeed = GLOBALS.Options.iAutoOrbitSpeed;
+            --iAutoOrbitSpeed;
+            if (iAutoOrbitSpeed < 1)
             {
-                addr = 1;
+                iAutoOrbitSpeed = 1;
             }
-            GLOBALS.Options.iAutoOrbitSpeed = addr;
+            GLOBALS.Options.iAutoOrbitSpeed = iAutoOrbitSpeed;
             SetMenuEntryText();
         }
         private void meAutoOrbitDirectionSelected(object sender, PlayerIndexEventArgs e)

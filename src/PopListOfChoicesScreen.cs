@@ -36,8 +36,8 @@ namespace GameStateManagement
 		}
 		private void meSelected(object sender, PlayerIndexEventArgs e)
 		{
-			GenericMenuChoiceEventArgs e2 = new GenericMenuChoiceEventArgs(new PlayerIndex?(e.PlayerIndex), base.selectedEntry, base.MenuEntries[base.selectedEntry].Tag);
-			this.MenuItemChosen(sender, e2);
+			GenericMenuChoiceEventArgs choiceArgs = new GenericMenuChoiceEventArgs(e.PlayerIndex, base.selectedEntry, base.MenuEntries[base.selectedEntry].Tag);
+			this.MenuItemChosen(sender, choiceArgs);
 			base.ExitScreen();
 		}
 		public override void LoadContent()
@@ -45,8 +45,8 @@ namespace GameStateManagement
 		}
 		public override void HandleInput(InputState input)
 		{
-			PlayerIndex value;
-			if (input.IsMenuCancel(base.ControllingPlayer, out value))
+			PlayerIndex playerIndex;
+			if (input.IsMenuCancel(base.ControllingPlayer, out playerIndex))
 			{
 				GenericMenuChoiceEventArgs e = new GenericMenuChoiceEventArgs(base.ControllingPlayer, -1);
 				this.MenuItemChosen(this, e);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -33,51 +32,49 @@ namespace GameStateManagement
 		}
 		protected AvatarFrame GetClosestPointedToAvatar()
 		{
-			float num = float.MaxValue;
-			int num2 = 2147483647;
+			float fClosestDistance = float.MaxValue;
+			int iClosestAvatar = int.MaxValue;
 			Ray ray = this.m_Pointer.CalculateCursorRay(this.m_Camera.ProjectionMatrix, this.m_Camera.ViewMatrix);
 			for (int i = 0; i < this.m_AvatarFrame.Count; i++)
 			{
 				if (this.m_AvatarFrame[i] != null)
 				{
-					float? num3 = this.m_AvatarFrame[i].IntersectedByRay(ray);
-					if (num3.HasValue)
+					float? fDistance = this.m_AvatarFrame[i].IntersectedByRay(ray);
+					if (fDistance.HasValue)
 					{
-						float? num4 = num3;
-						float num5 = num;
-						if (num4.GetValueOrDefault() < num5 && num4.HasValue)
+						if (fDistance.Value < fClosestDistance)
 						{
-							num = num3.Value;
-							num2 = i;
+							fClosestDistance = fDistance.Value;
+							iClosestAvatar = i;
 						}
 					}
 				}
 			}
-			if (num2 == 2147483647)
+			if (iClosestAvatar == int.MaxValue)
 			{
 				return null;
 			}
-			return this.m_AvatarFrame[num2];
+			return this.m_AvatarFrame[iClosestAvatar];
 		}
 		private void HandleInputCamera(int iControllerIndex, GamePadState state)
 		{
-			float num = GLOBALS.Options.bInvertXAxis ? -1f : 1f;
-			float num2 = GLOBALS.Options.bInvertYAxis ? -1f : 1f;
-			float num3 = (state.Triggers.Right - state.Triggers.Left) * -0.5f;
+			float fInvertX = GLOBALS.Options.bInvertXAxis ? -1f : 1f;
+			float fInvertY = GLOBALS.Options.bInvertYAxis ? -1f : 1f;
+			float fDolly = (state.Triggers.Right - state.Triggers.Left) * -0.5f;
 			switch (this.m_CameraType)
 			{
 			case CameraControlType.OrbitManual:
-				this.OrbitCamera(state.ThumbSticks.Right.X * -0.02f * num, state.ThumbSticks.Right.Y * -0.02f * num2);
-				this.DollyCamera(num3, 0f, false);
+				this.OrbitCamera(state.ThumbSticks.Right.X * -0.02f * fInvertX, state.ThumbSticks.Right.Y * -0.02f * fInvertY);
+				this.DollyCamera(fDolly, 0f, false);
 				return;
 			case CameraControlType.OrbitAuto:
-				this.OrbitCamera(0f, state.ThumbSticks.Right.Y * -0.02f * num2);
-				this.DollyCamera(num3, 0f, false);
+				this.OrbitCamera(0f, state.ThumbSticks.Right.Y * -0.02f * fInvertY);
+				this.DollyCamera(fDolly, 0f, false);
 				return;
 			case CameraControlType.FreeRoam:
-				this.RotateCamera(state.ThumbSticks.Right.X * 0.02f, state.ThumbSticks.Right.Y * -0.02f * num2);
+				this.RotateCamera(state.ThumbSticks.Right.X * 0.02f, state.ThumbSticks.Right.Y * -0.02f * fInvertY);
 				this.PanCamera(state.ThumbSticks.Left.X * 0.02f, state.ThumbSticks.Left.Y * 0.02f);
-				this.DollyCamera(num3, 0f, true);
+				this.DollyCamera(fDolly, 0f, true);
 				return;
 			default:
 				return;
@@ -88,7 +85,7 @@ namespace GameStateManagement
 			for (int i = 0; i < input.CurrentGamePadStates.Length; i++)
 			{
 				GamePadCapabilities capabilities = GamePad.GetCapabilities((PlayerIndex)i);
-				if (capabilities.HasRightXThumbStick && GamePad.GetCapabilities((PlayerIndex)i).HasLeftXThumbStick)
+				if (capabilities.HasRightXThumbStick && capabilities.HasLeftXThumbStick)
 				{
 					GamePadState state = input.CurrentGamePadStates[i];
 					switch (this.m_InputMode)
@@ -112,7 +109,7 @@ namespace GameStateManagement
 		}
 		public Buttons HandleInput(InputState input)
 		{
-			Buttons result = (Buttons)0;
+			Buttons result = 0;
 			this.HandleInputGeneric(input);
 			this.HandleInputButtons(input);
 			if (this.m_CameraType == CameraControlType.OrbitAuto)
@@ -136,12 +133,11 @@ namespace GameStateManagement
 		}
 		private void ProcessAutoOrbit()
 		{
-			float num = (float)GLOBALS.Options.iAutoOrbitSpeed;
-			float num2 = 0.0008f + 0.0008f * (num - 1f);
-			num2 *= -1f;
-			float num3 = GLOBALS.Options.autoOrbitDirection == AutoOrbitDirection.Right ? 1f : -1f;
-			num2 *= num3;
-			this.OrbitCamera(num2, 0f);
+			float fOrbitAmount = 0.0008f + 0.0008f * (GLOBALS.Options.iAutoOrbitSpeed - 1f);
+			fOrbitAmount *= -1f;
+			float fDirection = GLOBALS.Options.autoOrbitDirection == AutoOrbitDirection.Right ? 1f : -1f;
+			fOrbitAmount *= fDirection;
+			this.OrbitCamera(fOrbitAmount, 0f);
 		}
 		public void SetInputMode(InputMode p_InputMode)
 		{
@@ -149,28 +145,16 @@ namespace GameStateManagement
 		}
 		public void StartPlayback()
 		{
-			object loadSceneLock;
-			Monitor.Enter(loadSceneLock = this.LoadSceneLock);
-			try
+			lock (this.LoadSceneLock)
 			{
 				this.m_XSIScene.SetPlaybackStatus(true);
-			}
-			finally
-			{
-				Monitor.Exit(loadSceneLock);
 			}
 		}
 		public void StopPlayback()
 		{
-			object loadSceneLock;
-			Monitor.Enter(loadSceneLock = this.LoadSceneLock);
-			try
+			lock (this.LoadSceneLock)
 			{
 				this.m_XSIScene.SetPlaybackStatus(false);
-			}
-			finally
-			{
-				Monitor.Exit(loadSceneLock);
 			}
 		}
 		private void MovePointer(Vector2 vSpeed)
@@ -241,16 +225,15 @@ namespace GameStateManagement
 		}
 		public void InitiateCameraMoveToAutoOrbitStart(int iHeight, int iDistance)
 		{
-			double num = (double)iHeight - 1.0;
-			num *= 0.8888888888888888;
-			num += 1.0;
-			num = 10.0 - num;
-			double num2 = 1.5707963267948966 * num / 10.0;
-			double num3 = (double)(iDistance - 1) / 10.0;
-			double num4 = (double)(GLOBALS.fFurthestDistanceToAvatar - GLOBALS.fClosestDistanceToAvatar);
-			num3 *= num4;
-			num3 += (double)GLOBALS.fClosestDistanceToAvatar;
-			CameraRotationSettings rotationSettings = new CameraRotationSettings((float)num3, 3.14f, (float)num2);
+			double dHeight = iHeight - 1.0;
+			dHeight *= 0.8888888888888888;
+			dHeight += 1.0;
+			dHeight = 10.0 - dHeight;
+			double dAngle = Math.PI / 2.0 * dHeight / 10.0;
+			double dDistance = (iDistance - 1) / 10.0;
+			dDistance *= GLOBALS.fFurthestDistanceToAvatar - GLOBALS.fClosestDistanceToAvatar;
+			dDistance += GLOBALS.fClosestDistanceToAvatar;
+			CameraRotationSettings rotationSettings = new CameraRotationSettings((float)dDistance, 3.14f, (float)dAngle);
 			this.m_Camera.InitiateMoveInterest(GLOBALS.vDefaultCameraFocus, rotationSettings);
 		}
 		public void InitiateCameraMoveInterestOnly()
@@ -281,18 +264,12 @@ namespace GameStateManagement
 		public virtual void Update(GameTime gameTime)
 		{
 			this.m_Camera.Update();
-			object loadSceneLock;
-			Monitor.Enter(loadSceneLock = this.LoadSceneLock);
-			try
+			lock (this.LoadSceneLock)
 			{
 				this.m_XSIScene.Update(gameTime);
 			}
-			finally
-			{
-				Monitor.Exit(loadSceneLock);
-			}
 			this.m_Pointer.Update(gameTime);
-			GameTime gameTime2 = this.GetFakeGameTimeForFrameAdvanceMode(gameTime);
+			GameTime frameAdvanceGameTime = this.GetFakeGameTimeForFrameAdvanceMode(gameTime);
 			foreach (AvatarFrame current in this.m_AvatarFrame)
 			{
 				if (current != null)
@@ -306,7 +283,7 @@ namespace GameStateManagement
 							current.AnimationSpeed = 1f;
 						}
 						current.UpdateCamera(this.m_Camera);
-						current.Update(gameTime2);
+						current.Update(frameAdvanceGameTime);
 						if (this.m_FrameAdvanceMode.bEnabled)
 						{
 							current.AnimationSpeed = animationSpeed;
@@ -346,23 +323,16 @@ namespace GameStateManagement
 		{
 			Vector3 translation = this.m_Camera.ViewMatrix.Translation;
 			translation *= -1f;
-			Matrix value = this.m_Camera.ViewMatrix * Matrix.CreateTranslation(translation);
+			Matrix viewMatrixSkybox = this.m_Camera.ViewMatrix * Matrix.CreateTranslation(translation);
 			if (GLOBALS.Options.PictureMode != GLOBALS.PictureMode.Default)
 			{
-				int num = (int)GLOBALS.Options.PictureMode;
-				GLOBALS.GraphicsDevice.Clear(GLOBALS.PictureModeColors[num]);
+				GLOBALS.GraphicsDevice.Clear(GLOBALS.PictureModeColors[(int)GLOBALS.Options.PictureMode]);
 			}
 			else
 			{
-				object loadSceneLock;
-				Monitor.Enter(loadSceneLock = this.LoadSceneLock);
-				try
+				lock (this.LoadSceneLock)
 				{
-					this.m_XSIScene.Draw(gameTime, this.m_Camera.ProjectionMatrix, this.m_Camera.ViewMatrix, this.m_Camera.ProjectionMatrix, value);
-				}
-				finally
-				{
-					Monitor.Exit(loadSceneLock);
+					this.m_XSIScene.Draw(gameTime, this.m_Camera.ProjectionMatrix, this.m_Camera.ViewMatrix, this.m_Camera.ProjectionMatrix, viewMatrixSkybox);
 				}
 			}
 			this.DrawAvatars(spriteBatch);
@@ -379,19 +349,13 @@ namespace GameStateManagement
 		}
 		public void LoadNewScene(string szSceneListFile)
 		{
-			object loadSceneLock;
-			Monitor.Enter(loadSceneLock = this.LoadSceneLock);
-			try
+			lock (this.LoadSceneLock)
 			{
 				this.m_XSIScene = new XSIScene();
 				this.m_XSIScene.Initialize(GLOBALS.GraphicsDevice, GLOBALS.ContentManager);
 				this.m_XSIScene.LoadContent(szSceneListFile);
 				this.m_XSIScene.SetPlaybackStatus(true);
 				this.UpdateLightingManagerWithNewScene();
-			}
-			finally
-			{
-				Monitor.Exit(loadSceneLock);
 			}
 		}
 		private void InitCamera(out Camera p_Camera)

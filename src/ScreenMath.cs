@@ -51,23 +51,22 @@ namespace GameStateManagement
 		public static Rectangle LogicalToScreenRect(Rectangle rect)
 		{
 			Rectangle result = default(Rectangle);
-			Vector2 pt = new Vector2((float)rect.X, (float)rect.Y);
-			Vector2 vector = ScreenMath.LogicalToScreenPoint(pt);
-			result.X = (int)vector.X;
-			result.Y = (int)vector.Y;
-			result.Width = (int)ScreenMath.LogicalToScreenSize((float)rect.Width);
-			result.Height = (int)ScreenMath.LogicalToScreenSize((float)rect.Height);
+			Vector2 vScreenPos = ScreenMath.LogicalToScreenPoint(new Vector2(rect.X, rect.Y));
+			result.X = (int)vScreenPos.X;
+			result.Y = (int)vScreenPos.Y;
+			result.Width = (int)ScreenMath.LogicalToScreenSize(rect.Width);
+			result.Height = (int)ScreenMath.LogicalToScreenSize(rect.Height);
 			return result;
 		}
 		public static Rectangle GetRectFromPointAndSize(Vector2 pt, float fSize)
 		{
 			Rectangle result = default(Rectangle);
-			Vector2 vector = ScreenMath.LogicalToScreenPoint(pt);
-			float num = ScreenMath.LogicalToScreenSize(fSize);
-			result.X = (int)(vector.X - num / 2f);
-			result.Y = (int)(vector.Y - num / 2f);
-			result.Width = (int)num;
-			result.Height = (int)num;
+			Vector2 vScreenPos = ScreenMath.LogicalToScreenPoint(pt);
+			float fScreenSize = ScreenMath.LogicalToScreenSize(fSize);
+			result.X = (int)(vScreenPos.X - fScreenSize / 2f);
+			result.Y = (int)(vScreenPos.Y - fScreenSize / 2f);
+			result.Width = (int)fScreenSize;
+			result.Height = (int)fScreenSize;
 			return result;
 		}
 	}

@@ -121,24 +121,24 @@ namespace GameStateManagement
                 newAnimation.iEndFrame = (int)el.Element("ENDFRAME");
 
                 XElement tempEl = el.Element("SLIDE");
-                newAnimation.vSlide.X = (float)(float)tempEl.Element("X");
-                newAnimation.vSlide.Y = (float)(float)tempEl.Element("Y");
-                newAnimation.vSlide.Z = (float)(float)tempEl.Element("Z");
+                newAnimation.vSlide.X = (float)tempEl.Element("X");
+                newAnimation.vSlide.Y = (float)tempEl.Element("Y");
+                newAnimation.vSlide.Z = (float)tempEl.Element("Z");
 
                 tempEl = el.Element("OFFSET");
                 if (tempEl != null)
                 {
-                    newAnimation.vOffset.X = (float)(float)tempEl.Element("X");
-                    newAnimation.vOffset.Y = (float)(float)tempEl.Element("Y");
-                    newAnimation.vOffset.Z = (float)(float)tempEl.Element("Z");
+                    newAnimation.vOffset.X = (float)tempEl.Element("X");
+                    newAnimation.vOffset.Y = (float)tempEl.Element("Y");
+                    newAnimation.vOffset.Z = (float)tempEl.Element("Z");
                 }
 
                 tempEl = el.Element("ROTATION");
                 if (tempEl != null)
                 {
-                    newAnimation.vRotation.X = (float)(float)tempEl.Element("X");
-                    newAnimation.vRotation.Y = (float)(float)tempEl.Element("Y");
-                    newAnimation.vRotation.Z = (float)(float)tempEl.Element("Z");
+                    newAnimation.vRotation.X = (float)tempEl.Element("X");
+                    newAnimation.vRotation.Y = (float)tempEl.Element("Y");
+                    newAnimation.vRotation.Z = (float)tempEl.Element("Z");
                 }
                 XElement element;
 

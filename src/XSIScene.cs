@@ -88,8 +88,8 @@ namespace GameStateManagement
         {
             XElement xml = XElement.Load(szPath);
             
-            IEnumerable<string> camera = xml.Elements("CameraFile").Select(el => (string)el.Value);
-            IEnumerable<string> models = xml.Elements("ModelFile").Select(el => (string)el.Value);
+            IEnumerable<string> camera = xml.Elements("CameraFile").Select(el => el.Value);
+            IEnumerable<string> models = xml.Elements("ModelFile").Select(el => el.Value);
 
             // this script currently only supports one camera per scene
             LoadCameraInfo(camera.ElementAt(0));
