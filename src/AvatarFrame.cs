@@ -128,7 +128,7 @@ namespace GameStateManagement
             return this.GetBoundingSphere().Intersects(ray);
         }
 
-        void DrawAvatarTextForSingleRating( SpriteBatch spriteBatch, AvatarAndOwner avatarAndOwner, float fAverageRating, uint uiCount, Vector2 vAvatarPosition, eFonts font, Color color, float fFontSize, eFontJusitifcation fontJustification)
+        void DrawAvatarTextForSingleRating( SpriteBatch spriteBatch, AvatarAndOwner avatarAndOwner, float fAverageRating, uint uiCount, Vector2 vAvatarPosition, eFonts font, Color color, float fFontSize, eFontJustification fontJustification)
         {   
             SharedFonts.DrawString( spriteBatch, font,  "Owner:        " + avatarAndOwner.m_szGamerTagOwner, vAvatarPosition + new Vector2( 0.0f, 1.0f ), color, fFontSize, fontJustification );
             SharedFonts.DrawString( spriteBatch, font,  "Owner Medals: " + avatarAndOwner.m_uiMedals, vAvatarPosition + new Vector2( 0.0f, 4.0f ), color, fFontSize, fontJustification );
@@ -261,7 +261,7 @@ namespace GameStateManagement
 
         void DrawAvatarExtents( SpriteBatch spriteBatch)
         {
-            SharedFonts.DrawString(spriteBatch, GLOBALS.FontAvatarDebugInfo, "C", m_vScreenPositionOfAvatar2D + new Vector2(0, 0), GLOBALS.FontAvatarDebugInfoColor, 0.25f, eFontJusitifcation.Center);
+            SharedFonts.DrawString(spriteBatch, GLOBALS.FontAvatarDebugInfo, "C", m_vScreenPositionOfAvatar2D + new Vector2(0, 0), GLOBALS.FontAvatarDebugInfoColor, 0.25f, eFontJustification.Center);
         }
         void DrawAvatarStats( SpriteBatch spriteBatch)
         {
@@ -269,11 +269,11 @@ namespace GameStateManagement
             //space would require more thought - for now this is easier/quicketr
             if (m_AvatarStats.IsValid() )
             {
-                DrawAvatarTextForSingleRating( spriteBatch, m_AvatarAndOwner, m_AvatarStats.fRating, m_AvatarStats.uiCount, m_vScreenPositionOfAvatar2D, GLOBALS.FontAvatarDebugInfo, GLOBALS.FontAvatarDebugInfoColor, 0.5f, eFontJusitifcation.Left);
+                DrawAvatarTextForSingleRating( spriteBatch, m_AvatarAndOwner, m_AvatarStats.fRating, m_AvatarStats.uiCount, m_vScreenPositionOfAvatar2D, GLOBALS.FontAvatarDebugInfo, GLOBALS.FontAvatarDebugInfoColor, 0.5f, eFontJustification.Left);
             }
             else
             {
-                SharedFonts.DrawString(spriteBatch, GLOBALS.FontAvatarDebugInfo, "NO STATS FOR THIS AVATAR", m_vScreenPositionOfAvatar2D + new Vector2(0, 1), GLOBALS.FontAvatarDebugInfoColor, 0.5f, eFontJusitifcation.Left);
+                SharedFonts.DrawString(spriteBatch, GLOBALS.FontAvatarDebugInfo, "NO STATS FOR THIS AVATAR", m_vScreenPositionOfAvatar2D + new Vector2(0, 1), GLOBALS.FontAvatarDebugInfoColor, 0.5f, eFontJustification.Left);
             }
 
         }

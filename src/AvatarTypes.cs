@@ -94,7 +94,7 @@ namespace GameStateManagement
     internal struct CREDITLINE
     {
         public string sz;
-        public eFontJusitifcation eJust;
+        public eFontJustification eJust;
         public float fSize;
     }
 }

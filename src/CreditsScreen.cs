@@ -63,10 +63,10 @@ namespace GameStateManagement
                 switch (s.ToLower())
                 {
                     case "left":
-                        clTemp.eJust = eFontJusitifcation.Left;
+                        clTemp.eJust = eFontJustification.Left;
                         break;
                     case "center":
-                        clTemp.eJust = eFontJusitifcation.Center;
+                        clTemp.eJust = eFontJustification.Center;
                         break;
                     
                 }
@@ -141,7 +141,7 @@ namespace GameStateManagement
             
             foreach (CREDITLINE cl in m_CreditsList)
             {
-                if (cl.eJust == eFontJusitifcation.Center)
+                if (cl.eJust == eFontJustification.Center)
                 {
                     position.X = 0.0f;
                 }

@@ -1670,7 +1670,7 @@ namespace GameStateManagement
 
                 Vector2 fPosition = new Vector2(0, ((ScreenMath.m_vLogicalScreenDims.Y / 2.0f) * GLOBALS.fSafeAreaPercentage) - 5);
                 spriteBatch.Begin();
-                SharedFonts.DrawString(spriteBatch, eFonts.Miramonte_Bold, "Press Start", fPosition, fColor, GLOBALS.fStartTextSizeReal, eFontJusitifcation.Center);
+                SharedFonts.DrawString(spriteBatch, eFonts.Miramonte_Bold, "Press Start", fPosition, fColor, GLOBALS.fStartTextSizeReal, eFontJustification.Center);
                 spriteBatch.End();
             }
         }

@@ -54,8 +54,8 @@ namespace GameStateManagement
                 string szJust = (string)(TextItem.Element("JUST"));
                 switch (szJust.ToLower()) // Lower case version
                 {
-                case "left":       ti.eJust = eFontJusitifcation.Left;   break;
-                case "center":     ti.eJust = eFontJusitifcation.Center; break;
+                case "left":       ti.eJust = eFontJustification.Left;   break;
+                case "center":     ti.eJust = eFontJustification.Center; break;
                 }
 
                 string szFont = (string)(TextItem.Element("FONT"));

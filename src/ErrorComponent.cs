@@ -91,7 +91,7 @@ namespace GameStateManagement
 			{
 				if (this.m_szDebugMessages[i] != null)
 				{
-					SharedFonts.DrawString(this.spriteBatch, GLOBALS.FontDebugErrorText, this.m_szDebugMessages[i], new Vector2(0f, fFirstLineY + 5f * i), color, 0.25f, eFontJusitifcation.Left);
+					SharedFonts.DrawString(this.spriteBatch, GLOBALS.FontDebugErrorText, this.m_szDebugMessages[i], new Vector2(0f, fFirstLineY + 5f * i), color, 0.25f, eFontJustification.Left);
 				}
 			}
 		}

@@ -61,7 +61,7 @@ namespace GameStateManagement
         public static float fLogicalScreenHeight = 112.5f;
         public static readonly float fSafeAreaPercentage = 0.9f;
 
-        public static readonly eFontJusitifcation DefaultFontJustification = eFontJusitifcation.Left;
+        public static readonly eFontJustification DefaultFontJustification = eFontJustification.Left;
         public static readonly float fMainDanceMenuTitleScale = 0.6f;
         public static readonly float fMenuDefaultTitleScale = 0.6f;
         public static readonly float fMenuScaleAddForSelected = 0.05f;

@@ -991,7 +991,7 @@ namespace GameStateManagement
             // DRAW STUFF!!!
             Microsoft.Xna.Framework.Graphics.Color c = Microsoft.Xna.Framework.Graphics.Color.White;    // base color to draw texture with 
             c.A = (byte)fAlpha;                                                                                 // apply fake-transition alpha
-            HELPER.DrawHelpGlyphs(sb, p_TextureAndString, vStartPosition, vHelpTextOffset, eFontJusitifcation.Left, p_fButtonSize, p_fHelpTextScale, c);
+            HELPER.DrawHelpGlyphs(sb, p_TextureAndString, vStartPosition, vHelpTextOffset, eFontJustification.Left, p_fButtonSize, p_fHelpTextScale, c);
 
             // call spritebatch end if bool
             if (bSpriteBatchBeginEnd)
@@ -1001,7 +1001,7 @@ namespace GameStateManagement
 
 
         // the meat of drawing the help glyphs
-        public static void DrawHelpGlyphs(SpriteBatch sb, List<TEXTUREANDSTRING> p_TextureAndString, Vector2 vStartPosition, Vector2 vHelpTextOffset, eFontJusitifcation eJust, float fButtonSize, float fHelpTextScale, Color c)
+        public static void DrawHelpGlyphs(SpriteBatch sb, List<TEXTUREANDSTRING> p_TextureAndString, Vector2 vStartPosition, Vector2 vHelpTextOffset, eFontJustification eJust, float fButtonSize, float fHelpTextScale, Color c)
         {
             for(int j = 0; j < 2; j++)
             {   
@@ -1037,8 +1037,8 @@ namespace GameStateManagement
             spriteBatch.Begin();
             HELPER.DrawSprite(spriteBatch, tex, ScreenMath.m_vLogicalScreenDims.X, Vector2.Zero, 0.0f, SpriteEffects.None, Microsoft.Xna.Framework.Graphics.Color.White);
 
-            SharedFonts.DrawString(spriteBatch, GLOBALS.FontLoadingScreen, szLine1, new Vector2(0, -40.0f), GLOBALS.FontLoadingScreenColor, 0.25f * ScreenMath.ScaleFactorVs640(), eFontJusitifcation.Center, false);
-            SharedFonts.DrawString(spriteBatch, GLOBALS.FontLoadingScreen, szLine2, new Vector2(0, -30.0f), GLOBALS.FontLoadingScreenColor, 0.25f * ScreenMath.ScaleFactorVs640(), eFontJusitifcation.Center, false);
+            SharedFonts.DrawString(spriteBatch, GLOBALS.FontLoadingScreen, szLine1, new Vector2(0, -40.0f), GLOBALS.FontLoadingScreenColor, 0.25f * ScreenMath.ScaleFactorVs640(), eFontJustification.Center, false);
+            SharedFonts.DrawString(spriteBatch, GLOBALS.FontLoadingScreen, szLine2, new Vector2(0, -30.0f), GLOBALS.FontLoadingScreenColor, 0.25f * ScreenMath.ScaleFactorVs640(), eFontJustification.Center, false);
 
             spriteBatch.End();
             GLOBALS.GraphicsDevice.Present();
@@ -1069,7 +1069,7 @@ namespace GameStateManagement
                 GLOBALS.GraphicsDevice.Clear(Color.Black);
 
                 spriteBatch.Begin();
-                SharedFonts.DrawString(spriteBatch, GLOBALS.FontLoadingScreen, displayString, vPos, Color.White, fScale, eFontJusitifcation.Left, false);
+                SharedFonts.DrawString(spriteBatch, GLOBALS.FontLoadingScreen, displayString, vPos, Color.White, fScale, eFontJustification.Left, false);
                 spriteBatch.End();
                 GLOBALS.GraphicsDevice.Present();
                 

@@ -16,9 +16,9 @@ namespace GameStateManagement
         public Texture2D tex;
         public float fSize;
         public Vector2 vPos;
-        public eFontJusitifcation just;
+        public eFontJustification just;
 
-        public DisplayBitmap(Texture2D p_tex, float p_fSize, Vector2 p_vPos, eFontJusitifcation p_just)
+        public DisplayBitmap(Texture2D p_tex, float p_fSize, Vector2 p_vPos, eFontJustification p_just)
         {
             tex = p_tex;
             fSize = p_fSize;
@@ -34,9 +34,9 @@ namespace GameStateManagement
         public eFonts font;
         public float fSize;
         public Vector2 vPos;
-        public eFontJusitifcation just;
+        public eFontJustification just;
 
-        public DisplayString(string p_szString, eFonts p_font, float p_fSize, Vector2 p_vPos, eFontJusitifcation p_just)
+        public DisplayString(string p_szString, eFonts p_font, float p_fSize, Vector2 p_vPos, eFontJustification p_just)
         {
             szString = p_szString;
             font = p_font;
@@ -113,7 +113,7 @@ namespace GameStateManagement
         }
 
 
-        public void AddBitmapStacked(Texture2D tex, float fSize, eFontJusitifcation just)
+        public void AddBitmapStacked(Texture2D tex, float fSize, eFontJustification just)
         {
             if (m_bIsFirstItem)
             {
@@ -127,7 +127,7 @@ namespace GameStateManagement
         }
 
         // so this is very important and different to the above function!!!  NO SCALING of text just YET     
-        public void AddTextStacked(string szString, eFonts font, float fSize, eFontJusitifcation just)
+        public void AddTextStacked(string szString, eFonts font, float fSize, eFontJustification just)
         {
             if (m_bIsFirstItem)
             {
@@ -136,7 +136,7 @@ namespace GameStateManagement
             }
             DisplayString sprite = new DisplayString(szString, font, fSize, m_vCurrentPos, just);
             m_StringsStacked.Add(sprite);
-            UpdateCurrentPosition(SharedFonts.GetTextHeight2(font, fSize) * 0.6f); // this factor can be tweaked
+            UpdateCurrentPosition(SharedFonts.GetTextHeightWithoutScreenScale(font, fSize) * 0.6f); // this factor can be tweaked
         }
 
 
@@ -145,19 +145,19 @@ namespace GameStateManagement
             // assume caller won't use this function for first item, justification must be left
             Vector2 vStringPos = new Vector2(m_vCurrentPos.X + (fBitmapSize * 1f), m_vCurrentPos.Y);
             // need to make space for multiple items on the same line
-            m_BitmapsStacked.Add(new DisplayBitmap(tex, fBitmapSize, m_vCurrentPos, eFontJusitifcation.Left)); // left bitmaps not allowed here
-            m_StringsStacked.Add(new DisplayString(szString, font, fTextSize, vStringPos, eFontJusitifcation.Left));   // and the text
+            m_BitmapsStacked.Add(new DisplayBitmap(tex, fBitmapSize, m_vCurrentPos, eFontJustification.Left)); // left bitmaps not allowed here
+            m_StringsStacked.Add(new DisplayString(szString, font, fTextSize, vStringPos, eFontJustification.Left));   // and the text
             UpdateCurrentPosition(fBitmapSize);
         }
         
 
         public void AddBitmapIndependent(Texture2D tex, float fSize, Vector2 vPos)
         {            
-            m_BitmapsIndependent.Add(new DisplayBitmap(tex, fSize, vPos, eFontJusitifcation.Left)); // left justification as single bitmaps aren't allowed
+            m_BitmapsIndependent.Add(new DisplayBitmap(tex, fSize, vPos, eFontJustification.Left)); // left justification as single bitmaps aren't allowed
         }
 
         // don't update current position!
-        public void AddTextIndependent(string szString, eFonts font, float fSize, Vector2 vPos, eFontJusitifcation just)
+        public void AddTextIndependent(string szString, eFonts font, float fSize, Vector2 vPos, eFontJustification just)
         {
             m_StringsIndependent.Add(new DisplayString(szString, font, fSize, vPos, just));
         }
@@ -188,7 +188,7 @@ namespace GameStateManagement
             {
                 Vector2 vPos = b.vPos;
 
-                if (b.just == eFontJusitifcation.Left)
+                if (b.just == eFontJustification.Left)
                 {
                     vPos.X += (m_vInsetSize.X / 2);
                 }
@@ -210,12 +210,12 @@ namespace GameStateManagement
             foreach (DisplayString s in m_StringsStacked)
             {
                 Vector2 vPos = s.vPos;
-                if (s.just == eFontJusitifcation.Left)
+                if (s.just == eFontJustification.Left)
                 {
                     vPos.X += (m_vInsetSize.X / 2);
                 }
 
-                vPos = new Vector2(vPos.X, vPos.Y - SharedFonts.GetTextHeight2(s.font, s.fSize) / 2); ;
+                vPos = new Vector2(vPos.X, vPos.Y - SharedFonts.GetTextHeightWithoutScreenScale(s.font, s.fSize) / 2); ;
                 
                 SharedFonts.DrawString(spriteBatch, s.font, s.szString, vPos + vYOffset, 
                                        c,
@@ -225,12 +225,12 @@ namespace GameStateManagement
             foreach (DisplayString s in m_StringsIndependent)
             {
                 Vector2 vPos = s.vPos;
-                if (s.just == eFontJusitifcation.Left)
+                if (s.just == eFontJustification.Left)
                 {
                     vPos.X += (m_vInsetSize.X / 2);
                 }
 
-                vPos = new Vector2(vPos.X, vPos.Y - SharedFonts.GetTextHeight2(s.font, s.fSize) / 2); ;
+                vPos = new Vector2(vPos.X, vPos.Y - SharedFonts.GetTextHeightWithoutScreenScale(s.font, s.fSize) / 2); ;
 
                 SharedFonts.DrawString(spriteBatch, s.font, s.szString, vPos + vYOffset,
                                        c,

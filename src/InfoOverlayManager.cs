@@ -43,11 +43,11 @@ namespace GameStateManagement
             m_InfoOverlay = new InfoOverlay(vStartingPoint, vOverlaySize, vBitmapSize, fDistanceBetweenBitmapAndText, fFadeDuration, fExtraOverlaySpaceFactor );
             m_InfoOverlay.SetFadeValue(this.FadeValue);
             //title + stick pos name
-            m_InfoOverlay.AddTextStacked( "Freestyle", eFonts.Miramonte_Bold, fTitleTextSize, eFontJusitifcation.Center);
-            m_InfoOverlay.AddTextStacked("Animations", eFonts.Miramonte_Bold, fTitleTextSize, eFontJusitifcation.Center);
+            m_InfoOverlay.AddTextStacked( "Freestyle", eFonts.Miramonte_Bold, fTitleTextSize, eFontJustification.Center);
+            m_InfoOverlay.AddTextStacked("Animations", eFonts.Miramonte_Bold, fTitleTextSize, eFontJustification.Center);
             //mini stick bitmap
-            m_InfoOverlay.AddBitmapStacked( SharedGraphics.m_LeftStickArrows[(int)stickPos], fBitmapSize*2, eFontJusitifcation.Center); //let's make the dir area a little larger - we'll center it as well
-            m_InfoOverlay.AddTextStacked("(" + szStickPos + ")", eFonts.Miramonte_Bold, fTextSize, eFontJusitifcation.Center);
+            m_InfoOverlay.AddBitmapStacked( SharedGraphics.m_LeftStickArrows[(int)stickPos], fBitmapSize*2, eFontJustification.Center); //let's make the dir area a little larger - we'll center it as well
+            m_InfoOverlay.AddTextStacked("(" + szStickPos + ")", eFonts.Miramonte_Bold, fTextSize, eFontJustification.Center);
 
             //now draw bitmaps and names
             foreach (FullAnimation animation in GLOBALS.SharedShortAnimations.m_AnimationData)

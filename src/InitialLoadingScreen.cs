@@ -54,7 +54,7 @@ namespace GameStateManagement
             Color color = GLOBALS.FontLoadingScreenColor;
             color.A = TransitionAlpha;
 
-            SharedFonts.DrawString( ScreenManager.SpriteBatch, GLOBALS.FontLoadingScreen, "Loading...", Vector2.Zero, color, 0.5f * ScreenMath.ScaleFactorVs640(), eFontJusitifcation.Center );
+            SharedFonts.DrawString( ScreenManager.SpriteBatch, GLOBALS.FontLoadingScreen, "Loading...", Vector2.Zero, color, 0.5f * ScreenMath.ScaleFactorVs640(), eFontJustification.Center );
         }
     }
 }

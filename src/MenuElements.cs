@@ -21,7 +21,7 @@ namespace GameStateManagement
 	/// Alignment or justification of a string of text for positioning the string correctly. The string
 	/// is positioned to the left or right of the Vector2 object or horizontally centered.
 	/// </summary>
-	public enum eFontJusitifcation
+	public enum eFontJustification
 	{
 		/// <summary>
 		/// Horizontally centers the string on the Vector2 object

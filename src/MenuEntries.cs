@@ -134,7 +134,7 @@ namespace GameStateManagement
                 selectionFade = Math.Max(selectionFade - fadeSpeed, 0);
         }
 
-        public virtual void Draw(ScreenManager screenManager, Vector2 position, Color p_color, byte bTransitionAlpha, float fAlpha, eFontJusitifcation p_just,
+        public virtual void Draw(ScreenManager screenManager, Vector2 position, Color p_color, byte bTransitionAlpha, float fAlpha, eFontJustification p_just,
             bool isSelected, bool bEnlargeSelected, GameTime gameTime)
         {
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
@@ -144,7 +144,7 @@ namespace GameStateManagement
 
             Color color;
             float origScale;
-            eFontJusitifcation justification;
+            eFontJustification justification;
             // Menuentryinfo items carry their own position, scale, color and justification
             if (Tag is MENUENTRYINFO)
             {
@@ -191,7 +191,7 @@ namespace GameStateManagement
                 helpTextColor.A -= bMenuTransparency;
                 if (helptext != null)
                 {
-                    SharedFonts.DrawHelpText(spriteBatch, GLOBALS.FontMenuEntryHelpText, helptext, helpTextColor,eFontJusitifcation.Center,false);
+                    SharedFonts.DrawHelpText(spriteBatch, GLOBALS.FontMenuEntryHelpText, helptext, helpTextColor,eFontJustification.Center,false);
                 }
             }
         }

@@ -8,9 +8,9 @@ namespace GameStateManagement
         public Vector2 v;
         public float f;
         public Color c;
-        public eFontJusitifcation j;
+        public eFontJustification j;
 
-        public MENUENTRYINFO(Vector2 p_v, float p_f, Color p_c, eFontJusitifcation p_j)
+        public MENUENTRYINFO(Vector2 p_v, float p_f, Color p_c, eFontJustification p_j)
         {
             v = p_v;
             f = p_f;

@@ -46,7 +46,7 @@ namespace GameStateManagement
         private float m_fMenuTitleScale;
 
         // Alignment for menu entries
-        private eFontJusitifcation m_FontJustification;
+        private eFontJustification m_FontJustification;
 
         // Pointer
         protected Texture2D m_Pointer = null;
@@ -99,7 +99,7 @@ namespace GameStateManagement
         /// <summary>
         /// Constructor.
         /// </summary>
-        public MenuScreen(string p_menuTitle, float p_fMenuTitleScale, float p_fMenuEntryScale, eFontJusitifcation p_FontJustification)
+        public MenuScreen(string p_menuTitle, float p_fMenuTitleScale, float p_fMenuEntryScale, eFontJustification p_FontJustification)
         {
             this.menuTitle = p_menuTitle ;
             this.m_fMenuEntryScale = p_fMenuEntryScale ;
@@ -431,13 +431,13 @@ namespace GameStateManagement
         /// <summary>
         /// Draws the menu items. Calls spritebatch.Begin, and leaves it open for the title to be drawn.
         /// </summary>
-        private void DrawMenuItems(GameTime gameTime, eFontJusitifcation just, float fHeightOfTitleFont, float transitionOffset, SpriteBatch spriteBatch )
+        private void DrawMenuItems(GameTime gameTime, eFontJustification just, float fHeightOfTitleFont, float transitionOffset, SpriteBatch spriteBatch )
         {
             float fMenuItemX = 0;
             float fMenuItemY = 0;
 
             // Calculate the center of the menu item
-            if (just == eFontJusitifcation.Left)
+            if (just == eFontJustification.Left)
                 fMenuItemX = -ScreenMath.m_vLogicalScreenDims.X / 2 * GLOBALS.fSafeAreaPercentage ;
             else
                 fMenuItemX = 0;
@@ -555,10 +555,10 @@ namespace GameStateManagement
             Vector2 vMenuTitleShadowPos = vMenuTitlePos + GLOBALS.vMenuShadowOffset;
 
             // draw shadow behind title
-            SharedFonts.DrawString(spriteBatch, GLOBALS.FontMainMenuTitle, menuTitle, vMenuTitleShadowPos, shadowColor, this.m_fMenuTitleScale * ScreenMath.ScaleFactorVs640(), eFontJusitifcation.Center, false);
+            SharedFonts.DrawString(spriteBatch, GLOBALS.FontMainMenuTitle, menuTitle, vMenuTitleShadowPos, shadowColor, this.m_fMenuTitleScale * ScreenMath.ScaleFactorVs640(), eFontJustification.Center, false);
 
             // draw title
-            SharedFonts.DrawString(spriteBatch, GLOBALS.FontMainMenuTitle, menuTitle, vMenuTitlePos, underShadowColor, this.m_fMenuTitleScale * ScreenMath.ScaleFactorVs640(), eFontJusitifcation.Center, false);
+            SharedFonts.DrawString(spriteBatch, GLOBALS.FontMainMenuTitle, menuTitle, vMenuTitlePos, underShadowColor, this.m_fMenuTitleScale * ScreenMath.ScaleFactorVs640(), eFontJustification.Center, false);
 
             spriteBatch.End() ;
 

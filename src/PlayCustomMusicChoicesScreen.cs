@@ -521,7 +521,7 @@ namespace GameStateManagement
                 vstrings.Add(new TEXTUREANDSTRING(SharedGraphics.m_texButtonY, "Play All Songs In Selected Item"));
                 this.ScreenManager.SpriteBatch.Begin();
                 HELPER.DrawHelpGlyphs(this.ScreenManager.SpriteBatch, vstrings, vHelpPosition,
-                    vRealTextOffset, eFontJusitifcation.Left, fSpacing, fScale, Color.White);
+                    vRealTextOffset, eFontJustification.Left, fSpacing, fScale, Color.White);
                 this.ScreenManager.SpriteBatch.End();
             }
         }

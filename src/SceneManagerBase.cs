@@ -306,7 +306,7 @@ namespace GameStateManagement
 		{
 			if (this.GetClosestPointedToAvatar() != null)
 			{
-				SharedFonts.DrawString(spriteBatch, GLOBALS.FontAvatarDebugInfo, "Currently pointing at an avatar", new Vector2(0f, -46f), GLOBALS.FontAvatarDebugInfoColor, 0.5f, eFontJusitifcation.Left);
+				SharedFonts.DrawString(spriteBatch, GLOBALS.FontAvatarDebugInfo, "Currently pointing at an avatar", new Vector2(0f, -46f), GLOBALS.FontAvatarDebugInfoColor, 0.5f, eFontJustification.Left);
 			}
 		}
 		private void DrawAvatars(SpriteBatch spriteBatch)

@@ -108,7 +108,7 @@ namespace GameStateManagement
         private void MakeFollowAssignmentsBasedOnPosition()
         {
             // sadly, I am converting the array into a list, which then sucks elements
-            // out of one list into the m_iFollowAsssignment array.
+            // out of one list into the m_iFollowAssignments array.
             int iPlayerAvatars = NumPlayerAvatars();
 
             m_iFollowAssignments = new int[m_AvatarFrame.Count];

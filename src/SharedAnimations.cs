@@ -74,7 +74,7 @@ namespace GameStateManagement
                 "Loading: " + iAdjustedRangePercentage + "%",
                 new Vector2(0, -35),
                 GLOBALS.FontLoadingScreenColor, 0.5f * ScreenMath.ScaleFactorVs640(),
-                eFontJusitifcation.Center, false);
+                eFontJustification.Center, false);
 
             spriteBatch.End();
             GLOBALS.GraphicsDevice.Present();

@@ -44,7 +44,7 @@ namespace GameStateManagement
                                     Vector2 vRealPosition,
                                     Color color,
                                     float fScale,
-                                    eFontJusitifcation eJusts)
+                                    eFontJustification eJusts)
         {
             DrawString(spriteBatch, font, szText, vRealPosition, color, fScale, eJusts, true);
         }
@@ -55,7 +55,7 @@ namespace GameStateManagement
                                     Vector2 vRealPosition, 
                                     Color color, 
                                     float fScale, 
-                                    eFontJusitifcation eJusts, 
+                                    eFontJustification eJusts, 
                                     bool SpriteBatchBeginEnd)
             {
                 TEXTSET ts = new TEXTSET(m_Fonts);
@@ -81,7 +81,7 @@ namespace GameStateManagement
                                         eFonts font,
                                         string[] szText,
                                         Color color,
-                                        eFontJusitifcation just,
+                                        eFontJustification just,
                                         bool SpriteBatchBeginEnd)
         {
             float fTextHeight = ScreenMath.ScaleFactorVs640() * 1.2f * ScreenMath.ScreenToLogicalSize(SharedFonts.GetSpritefontFromEnum(font).LineSpacing * GLOBALS.fHelpTextSizeReal);
@@ -90,7 +90,7 @@ namespace GameStateManagement
             float fX = GLOBALS.fLogicalScreenHeight * GLOBALS.fSafeAreaPercentage / 2.0f - fTextHeight * szText.Length;
 
             float fXStart;
-            if (just == eFontJusitifcation.Left)
+            if (just == eFontJustification.Left)
             {
                 fXStart = -(200f * GLOBALS.fSafeAreaPercentage) / 2.0f;
             }
@@ -115,7 +115,7 @@ namespace GameStateManagement
                        float      rotation,
                        Vector2    origin,
                        float      scale,
-                       eFontJusitifcation    justification)
+                       eFontJustification    justification)
         {
                for (int i = 0; i < m_NumTextSets; i++)
                {
@@ -196,7 +196,7 @@ namespace GameStateManagement
             return fHeightScreen;
         }
 
-        public static float GetTextHeight2(eFonts font, float fScale)
+        public static float GetTextHeightWithoutScreenScale(eFonts font, float fScale)
         {
 
             float fHeight = m_Fonts[(int)(font)].LineSpacing;

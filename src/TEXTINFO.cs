@@ -15,7 +15,7 @@ namespace GameStateManagement
         public float rotation;
         public Vector2 origin;
         public float scale;
-        public eFontJusitifcation justification;
+        public eFontJustification justification;
 
         public void Initialize()
         {
@@ -26,7 +26,7 @@ namespace GameStateManagement
             rotation = 0.0f;
             origin = Vector2.Zero;
             scale = 0.0f;
-            justification = eFontJusitifcation.Left;
+            justification = eFontJustification.Left;
         }
 
         // applies an animation step: position, rotation and scale move by the step's amounts

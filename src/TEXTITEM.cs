@@ -10,7 +10,7 @@ namespace GameStateManagement
 		public Vector2	vPos;		// Position to begin rendering
 		public float	fSize;
 		public eFonts	font;
-		public eFontJusitifcation eJust;
+		public eFontJustification eJust;
 		public string	szText;		// Text string to draw
 	}
 }

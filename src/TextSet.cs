@@ -38,7 +38,7 @@ namespace GameStateManagement
         float      rotation,
         Vector2    origin,
         float      scale,
-        eFontJusitifcation    justification)
+        eFontJustification    justification)
         {
             m_ti.Font = Font;
             m_ti.text = text;
@@ -91,12 +91,12 @@ namespace GameStateManagement
             font = m_Fonts[(int)(m_ti.Font)];
             switch (m_ti.justification)
             {
-                case eFontJusitifcation.Center:
+                case eFontJustification.Center:
                     Vector2 vRealPos = ScreenMath.LogicalToScreenPoint( m_ti.position);
                     Vector2 position = font.MeasureString(m_ti.text) / 2f;
                     vRenderPosition = vRealPos - position * m_ti.scale;
                     break;
-                case eFontJusitifcation.Left:
+                case eFontJustification.Left:
                     vRenderPosition = ScreenMath.LogicalToScreenPoint(m_ti.position);
                     break;
             }
