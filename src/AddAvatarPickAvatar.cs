@@ -105,7 +105,6 @@ namespace GameStateManagement
                 int iSlotPositionOffset = i - m_iMiddleSlot;
                 m_vAvatarPositions[i] = cvCenterAvatarPosition;
                 m_vAvatarPositions[i].X = cfAvatarSpacing * iSlotPositionOffset;
-                AvatarPosition avPos = new AvatarPosition(m_vAvatarPositions[i], cfAvatarSize);
             }
         }
 

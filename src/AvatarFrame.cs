@@ -251,7 +251,6 @@ namespace GameStateManagement
                 m_bFirstUpdateHappened = true;
             }
 
-            Matrix avatarTranslationMatrix = Matrix.CreateTranslation(m_AvatarPosition.m_v);
             Vector3 v = ScreenMath.m_LogicalViewport.Project(m_AvatarPosition.m_v, m_Camera.ProjectionMatrix, m_Camera.ViewMatrix, Microsoft.Xna.Framework.Matrix.Identity );
             m_vScreenPositionOfAvatar2D.X = v.X;
             m_vScreenPositionOfAvatar2D.Y = v.Y;

@@ -244,7 +244,6 @@ namespace GameStateManagement
 
             vDir = (vInterest - vCamPos);
 
-            float l = vDir.Length();
             float fScale = -20f;
 
             vDir.Normalize();

@@ -94,8 +94,6 @@ namespace GameStateManagement
 
         public static void LoadContent(Microsoft.Xna.Framework.Content.ContentManager ContentManager)
         {
-            Timer stop = new Timer();
-
             m_Engine = new Microsoft.Xna.Framework.Audio.AudioEngine(@"Content\XACT\Dance.xgs");
 
             m_SoundBank = new Microsoft.Xna.Framework.Audio.SoundBank(m_Engine, @"Content\XACT\All.xsb");

@@ -57,13 +57,11 @@ namespace GameStateManagement
         }
         public static AvatarAndOwner GetRandomAvatarAndOwner()
         {
-            Timer m_Timer = new Timer();
             byte[] bRawData = AvatarDescription.CreateRandom().Description;
             return new AvatarAndOwner(GLOBALS.szRandomAvatarName, "", 0, ref bRawData, DateTime.MinValue);
         }
         public static AvatarAndOwner GetAvatarAndOwner(AvatarDescription ad)
         {
-            Timer m_Timer = new Timer();
             byte[] bRawData;
             if (ad.IsValid)
             {

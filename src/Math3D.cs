@@ -8,8 +8,6 @@ namespace GameStateManagement
         public static float PhiBetweenTwoPoints( Vector3 vCenter, Vector3 vPoint)
         {
             Vector3 vToPoint = vPoint - vCenter;
-            float fLength = vToPoint.Length();
-            float fAbsLength = Math.Abs(fLength);
             float fPhi;
 
             if (Math.Abs(vToPoint.X) < 1e-6 && Math.Abs(vToPoint.Z) < 1e-6)
@@ -29,7 +27,6 @@ namespace GameStateManagement
         {
             Vector3 vToPoint = vPoint - vCenter;
             float fLength = vToPoint.Length();
-            float fAbsLength = Math.Abs(fLength); 
             float fTheta;
             float fYOverLength = vToPoint.Y / fLength;
             if (fYOverLength < -1.0)

@@ -1,7 +1,6 @@
 #region Using Statements
 using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 #endregion
@@ -50,8 +49,6 @@ namespace GameStateManagement
         #region Handle Input
         public override void LoadContent()
         {
-            ContentManager content = ScreenManager.Game.Content;
-
             texBackground = SharedGraphics.m_Black;
             texBackgroundWhite = SharedGraphics.m_White;
         }

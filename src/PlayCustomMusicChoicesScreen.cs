@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -43,7 +42,6 @@ namespace GameStateManagement
             TransitionOnTime = TimeSpan.FromSeconds(0.2);
             TransitionOffTime = TimeSpan.FromSeconds(0.2);
 
-            CultureInfo MyFormatter = new CultureInfo("en-us");
             String Untitled = "Loading...";
             String NotLoaded = "";
 

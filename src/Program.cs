@@ -15,11 +15,7 @@ namespace GameStateManagement
         {
             using (GameStateManagementGame game = new GameStateManagementGame( args ) )
             {
-                int iMainThreadProcessorAffinity = GLOBALS.iMainThreadProcessorAffinity;
-                int [] holder = new int[1];
-                holder[0] = iMainThreadProcessorAffinity;
-
-                Thread.CurrentThread.SetProcessorAffinity( holder );
+                Thread.CurrentThread.SetProcessorAffinity( new int[] { GLOBALS.iMainThreadProcessorAffinity } );
 
                 GLOBALS.Game = game;
 

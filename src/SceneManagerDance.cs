@@ -378,7 +378,6 @@ namespace GameStateManagement
         public bool RandomlyPlaceAnAvatarOnScreenFollowMode(int iThisAvatar)
         {
             Vector3 v = new Vector3();
-            Timer t = new Timer();
             bool bPlaceSuccess = false;
             for (double d = GLOBALS.fAvatarArenaWidth / 4; d <= 2 * GLOBALS.fAvatarArenaWidth && !bPlaceSuccess; d *= 1.3)
             {
@@ -407,7 +406,6 @@ namespace GameStateManagement
         public bool RandomlyPlaceAnAvatarOnScreenAnywhere(int iThisAvatar)
         {
             Vector3 v = new Vector3();
-            Timer t = new Timer();
             bool bPlaceSuccess = false;
             for (double d = GLOBALS.fAvatarArenaWidth / 4; d <= GLOBALS.fAvatarArenaWidth && !bPlaceSuccess; d *= 1.3)
             {

@@ -213,7 +213,6 @@ namespace GameStateManagement
             {
                 XAni.ComputeBoneTransforms(mlTransforms);
                 mlBoneTransforms = XAni.BoneTransforms;
-                int numBoneTransforms = mlBoneTransforms.Length;
             }
 
             // render the universe
