@@ -40,13 +40,10 @@ namespace GameStateManagement
 				if (this.m_AvatarFrame[i] != null)
 				{
 					float? fDistance = this.m_AvatarFrame[i].IntersectedByRay(ray);
-					if (fDistance.HasValue)
+					if (fDistance.HasValue && fDistance.Value < fClosestDistance)
 					{
-						if (fDistance.Value < fClosestDistance)
-						{
-							fClosestDistance = fDistance.Value;
-							iClosestAvatar = i;
-						}
+						fClosestDistance = fDistance.Value;
+						iClosestAvatar = i;
 					}
 				}
 			}
